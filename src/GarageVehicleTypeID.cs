@@ -1,0 +1,10 @@
+using Garage;
+using UnityEngine;
+
+/// <summary>
+/// Tags an object with a vehicle type.
+/// </summary>
+public class GarageVehicleTypeID : MonoBehaviour
+{
+    public VehicleType vehicleType;
+}

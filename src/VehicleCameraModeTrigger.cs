@@ -1,0 +1,60 @@
+using UnityEngine;
+using ParkingGame.Cameras;
+
+/// <summary>
+/// Sets a camera mode while a vehicle is inside, restoring the earlier mode when the last
+/// overlapping trigger is left.
+/// </summary>
+public class VehicleCameraModeTrigger : VehicleActionTrigger
+{
+	/// <summary>
+	/// Shared across all triggers so overlapping zones restore the mode only once.
+	/// </summary>
+	private static int activeTriggersCount = 0;
+
+	private static CarCameras.CameraMode cameraModeDefault = (CarCameras.CameraMode)(-1);
+
+	private bool isActive = false;
+
+	public CarCameras.CameraMode cameraModeInside = CarCameras.CameraMode.TargetRelative;
+
+
+	protected override void VehicleEnteredTrigger( Collider collider )
+	{
+		if (CameraSettingsManager.Instance != null && CameraSettingsManager.Instance.CarCamera != null)
+		{		
+			// The default is captured once, on the first entry with no active triggers.
+			if (cameraModeDefault == (CarCameras.CameraMode)(-1) && activeTriggersCount == 0)
+			{
+				cameraModeDefault = CameraSettingsManager.Instance.CarCamera.cameraMode;
+			}
+			CameraSettingsManager.Instance.CarCamera.cameraMode = cameraModeInside;
+			activeTriggersCount++;
+			isActive = true;
+		}
+	}
+
+
+	protected override void VehicleExitedTrigger( Collider collider )
+	{
+		if (CameraSettingsManager.Instance != null && CameraSettingsManager.Instance.CarCamera != null)
+		{
+			activeTriggersCount--;
+			if (activeTriggersCount == 0)
+			{
+				CameraSettingsManager.Instance.CarCamera.cameraMode = cameraModeDefault;
+			}
+			isActive = false;
+		}
+	}
+
+
+	protected override void ResetTriggerState()
+	{
+		// Decrements only if this trigger had counted an entry, so the count stays balanced.
+		if( isActive )
+			activeTriggersCount--;
+		isActive = false;
+	}
+
+}
