@@ -52,6 +52,22 @@ namespace UnityEngine
             ResumeCoroutines(YieldPhase.Update);
             ForEachRunning("LateUpdate");
             ResumeCoroutines(YieldPhase.EndOfFrame);
+            Input.pressed.Clear();
+            Input.released.Clear();
+        }
+
+        /// <summary>A key goes down; Input.GetKeyDown sees it until the end of the next frame.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            Input.held.Add(key);
+            Input.pressed.Add(key);
+        }
+
+        /// <summary>A key goes up; Input.GetKeyUp sees it until the end of the next frame.</summary>
+        public static void ReleaseKey(KeyCode key)
+        {
+            Input.held.Remove(key);
+            Input.released.Add(key);
         }
 
         /// <summary>Runs frames until the given (scaled) seconds have passed.</summary>
@@ -105,6 +121,7 @@ namespace UnityEngine
             Exceptions.Clear();
             Resources.Clear();
             PlayerPrefs.DeleteAll();
+            Input.held.Clear();
             Time.Reset();
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's enumerations (UnityEngine.NetworkReachability, Space).
+// Stand-in for the Unity engine's enumerations (UnityEngine.NetworkReachability).
 namespace UnityEngine
 {
     public enum NetworkReachability
@@ -6,11 +6,5 @@ namespace UnityEngine
         NotReachable = 0,
         ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
-    }
-
-    public enum Space
-    {
-        World = 0,
-        Self = 1
     }
 }

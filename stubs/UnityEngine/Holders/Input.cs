@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's input (UnityEngine.Input, KeyCode): key states the host sets through InputHost.
+// Stand-in for the Unity engine's input (UnityEngine.Input, KeyCode): key states the host sets through Engine.PressKey and Engine.ReleaseKey.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,36 +28,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return released.Contains(key);
-        }
-    }
-
-    // Not Unity API: the host's side of Input. A key pressed or released stays so for the current
-    // frame, until EndFrame is called.
-    public static class InputHost
-    {
-        public static void PressKey(KeyCode key)
-        {
-            Input.held.Add(key);
-            Input.pressed.Add(key);
-        }
-
-        public static void ReleaseKey(KeyCode key)
-        {
-            Input.held.Remove(key);
-            Input.released.Add(key);
-        }
-
-        public static void EndFrame()
-        {
-            Input.pressed.Clear();
-            Input.released.Clear();
-        }
-
-        public static void Reset()
-        {
-            Input.held.Clear();
-            Input.pressed.Clear();
-            Input.released.Clear();
         }
     }
 }

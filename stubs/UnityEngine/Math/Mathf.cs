@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's math helpers (UnityEngine.Mathf): computes for real.
 using System;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -210,12 +209,12 @@ namespace UnityEngine
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, FrameDeltaTime());
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
         }
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, FrameDeltaTime());
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         // Unity's implementation (Game Programming Gems 4, ch. 1.10).
@@ -239,34 +238,6 @@ namespace UnityEngine
                 currentVelocity = (output - originalTo) / deltaTime;
             }
             return output;
-        }
-
-        private static Func<float> deltaTimeGetter;
-
-        // Time.deltaTime, as Unity's overloads without a deltaTime use it. Time belongs to the
-        // stand-in's core, so it is looked up by name (property or field) once.
-        private static float FrameDeltaTime()
-        {
-            if (deltaTimeGetter == null)
-            {
-                Type time = typeof(Mathf).Assembly.GetType("UnityEngine.Time");
-                const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
-                PropertyInfo property = time == null ? null : time.GetProperty("deltaTime", flags);
-                FieldInfo field = time == null ? null : time.GetField("deltaTime", flags);
-                if (property != null)
-                {
-                    deltaTimeGetter = () => Convert.ToSingle(property.GetValue(null));
-                }
-                else if (field != null)
-                {
-                    deltaTimeGetter = () => Convert.ToSingle(field.GetValue(null));
-                }
-                else
-                {
-                    deltaTimeGetter = () => 0.02f;
-                }
-            }
-            return deltaTimeGetter();
         }
     }
 }
