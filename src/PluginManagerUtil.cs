@@ -1,0 +1,14 @@
+/// <summary>
+/// Typed reads of the remote parameters that the plug-in hub serves.
+/// </summary>
+public static class PluginManagerUtil
+{
+    /// <summary>
+    /// The default is returned when the parameter is unset or is not "true"/"false".
+    /// </summary>
+    public static bool GetRemoteParamBool(RemoteParamName paramName, bool defaultValue)
+    {
+        bool value;
+        return bool.TryParse(PluginManager.GetParameter(paramName.ToString()), out value) ? value : defaultValue;
+    }
+}
