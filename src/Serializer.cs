@@ -41,8 +41,15 @@ public static class Serializer
         }
     }
 
+    /// <summary>
+    /// No data (a missing file) gives default(T).
+    /// </summary>
     public static T DeserializeXML<T>(byte[] serializedData)
     {
+        if (serializedData == null)
+        {
+            return default(T);
+        }
         using (var stream = new MemoryStream(serializedData))
         {
             return (T)new XmlSerializer(typeof(T)).Deserialize(stream);

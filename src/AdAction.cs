@@ -1,0 +1,4 @@
+/// <summary>
+/// An ad callback with no arguments.
+/// </summary>
+public delegate void AdAction();

@@ -1,0 +1,8 @@
+namespace BuildVersionInfo
+{
+    public enum BuildInfoType
+    {
+        NONE,
+        DEVELOPMENT
+    }
+}
