@@ -27,6 +27,11 @@ namespace ParkingGame.Levels
             PersistentObjects = new List<IPersistentLevelObject>();
             GameManager.InstanceInit += HandleInstanceInit;
             MenuManager.Instance.MenuOpened += HandleMenuOpened;
+            LevelDataManager.Instance.LevelLoadingStarted += () => ObjectsLevelState = null;
+            if (GameManager.Instance != null)
+            {
+                HandleInstanceInit();
+            }
         }
 
         public static PersistentLevelStateManager Instance
@@ -80,8 +85,8 @@ namespace ParkingGame.Levels
         }
         
         /// <summary>
-        /// The level state is loaded lazily on the first registration, so it belongs to whichever
-        /// level and mode GameSettings names at that moment.
+        /// The level state is loaded lazily on the first registration after a level starts
+        /// loading, for the level and mode GameSettings names at that moment.
         /// </summary>
         public void RegisterClient(IPersistentLevelObject persistentObject)
         {

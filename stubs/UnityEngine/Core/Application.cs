@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine's UnityEngine.Application: paths, frame rate, reachability; the host may set the data path and reachability.
+// Stand-in for the Unity engine's UnityEngine.Application: paths, frame rate, reachability, scene loading; the host may set the data path and reachability.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -37,5 +38,17 @@ namespace UnityEngine
         /// <summary>The name of the scene the host says is loaded.</summary>
         [Obsolete("Use SceneManager")]
         public static string loadedLevelName { get; set; } = string.Empty;
+
+        /// <summary>Destroys the objects of the scene (not those kept with DontDestroyOnLoad) and names the new scene
+        /// loaded; the host builds the new scene's objects, since scenes are not written.</summary>
+        [Obsolete("Use SceneManager.LoadScene")]
+        public static void LoadLevel(string name)
+        {
+            foreach (GameObject go in Engine.LiveGameObjects().Where(g => g.transform.parent == null && !g.dontDestroyOnLoad))
+            {
+                Object.Destroy(go);
+            }
+            loadedLevelName = name;
+        }
     }
 }

@@ -10,6 +10,8 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
+        public bool isPartOfStaticBatch { get; internal set; }
+
         // Host-set in the stand-in; Unity computes it from the mesh.
         public Bounds bounds { get; set; }
 

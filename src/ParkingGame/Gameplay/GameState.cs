@@ -1,0 +1,13 @@
+namespace ParkingGame.Gameplay
+{
+    /// <summary>
+    /// Where the running level is: loading, played, ending with its animation, or ended.
+    /// </summary>
+    public enum GameState
+    {
+        WaitingForPlayer,
+        Playing,
+        EndGameAnimation,
+        EndGameScreen
+    }
+}

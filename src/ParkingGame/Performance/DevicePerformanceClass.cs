@@ -1,0 +1,11 @@
+namespace ParkingGame.Performance
+{
+    /// <summary>
+    /// Device speed classes, slowest first.
+    /// </summary>
+    public enum DevicePerformanceClass
+    {
+        Slow,
+        Fast
+    }
+}
