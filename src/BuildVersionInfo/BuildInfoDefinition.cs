@@ -23,11 +23,11 @@ namespace BuildVersionInfo
             BuildVersion = buildVersion;
         }
 
-        public BuildInfoType BuildType { get; private set; }
-        public DateTime BuildDate { get; private set; }
-        public int BuildCount { get; private set; }
+        public BuildInfoType BuildType { get; set; }
+        public DateTime BuildDate { get; set; }
+        public int BuildCount { get; set; }
 
-        public string BuildVersion { get; private set; }
+        public string BuildVersion { get; set; }
 
         public override string ToString()
         {
