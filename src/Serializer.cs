@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
@@ -120,10 +119,9 @@ public static class Serializer
                 serializer.Serialize(writer, value, typeof(object));
                 return;
             }
-            serializer.SerializationBinder.BindToName(value.GetType(), out string assembly, out string name);
             writer.WriteStartObject();
             writer.WritePropertyName("$type");
-            writer.WriteValue(name + ", " + assembly);
+            writer.WriteValue(value.GetType().FullName + ", " + value.GetType().Assembly.GetName().Name);
             writer.WritePropertyName("$value");
             writer.WriteValue(value.GetType().IsEnum ? Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType())) : value);
             writer.WriteEndObject();
