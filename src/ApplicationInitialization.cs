@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Sits in the first scene: marks the application initialized on its first frame and tells the
-/// listeners; when the application regains focus afterwards it asks them to refresh.
+/// listeners.
 /// </summary>
 public class ApplicationInitialization : MonoBehaviour
 {
@@ -19,14 +19,6 @@ public class ApplicationInitialization : MonoBehaviour
         if (InitializedEvent != null)
         {
             InitializedEvent();
-        }
-    }
-
-    void OnApplicationFocus(bool focus)
-    {
-        if (focus && IsInitialized && Refresh != null)
-        {
-            Refresh();
         }
     }
 }
