@@ -1,0 +1,11 @@
+// Stand-in for the UnityCar asset's CarDynamics and Drivetrain: the car's physics components, holders of the values the scripts read.
+using UnityEngine;
+
+public class CarDynamics : MonoBehaviour
+{
+}
+
+public class Drivetrain : MonoBehaviour
+{
+    public int gear;
+}
