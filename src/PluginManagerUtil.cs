@@ -8,7 +8,12 @@ public static class PluginManagerUtil
     /// </summary>
     public static bool GetRemoteParamBool(RemoteParamName paramName, bool defaultValue)
     {
+        return GetRemoteParamBool(paramName.ToString(), defaultValue);
+    }
+
+    public static bool GetRemoteParamBool(string paramName, bool defaultValue)
+    {
         bool value;
-        return bool.TryParse(PluginManager.GetParameter(paramName.ToString()), out value) ? value : defaultValue;
+        return bool.TryParse(PluginManager.GetParameter(paramName), out value) ? value : defaultValue;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the plug-in hub's PluginManager (remote parameters); the host sets the parameters it wants served.
+// Stand-in for the plug-in hub's PluginManager (remote parameters, analytics events): the host sets the parameters it wants served and reads the events logged.
 using System.Collections.Generic;
 
 public static class PluginManager
@@ -11,5 +11,18 @@ public static class PluginManager
     {
         string value;
         return Parameters.TryGetValue(key, out value) ? value : string.Empty;
+    }
+
+    /// <summary>The analytics events logged, oldest first, each with its parameters (null when it has none).</summary>
+    public static readonly List<KeyValuePair<string, Dictionary<string, string>>> LoggedEvents = new List<KeyValuePair<string, Dictionary<string, string>>>();
+
+    public static void LogEvent(string eventName)
+    {
+        LogEvent(eventName, null);
+    }
+
+    public static void LogEvent(string eventName, Dictionary<string, string> parameters)
+    {
+        LoggedEvents.Add(new KeyValuePair<string, Dictionary<string, string>>(eventName, parameters));
     }
 }

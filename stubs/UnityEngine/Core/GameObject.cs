@@ -188,8 +188,19 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        /// <summary>Adds the components that the type's RequireComponent attributes name first, as Unity does.</summary>
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type type in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
+                {
+                    if (type != null && GetComponent(type) == null)
+                    {
+                        AddComponent(type);
+                    }
+                }
+            }
             var component = (Component)Activator.CreateInstance(componentType, true);
             AttachComponent(component, true);
             return component;

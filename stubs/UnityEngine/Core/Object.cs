@@ -264,6 +264,18 @@ namespace UnityEngine
                         f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
                     }
                 }
+                if (t.Assembly != typeof(Object).Assembly)
+                {
+                    continue;
+                }
+                // The engine's own components keep their serialized state in properties.
+                foreach (PropertyInfo p in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && IsSerializableType(p.PropertyType))
+                    {
+                        p.SetValue(to, CopyValue(p.GetValue(from), map, depth));
+                    }
+                }
             }
         }
 

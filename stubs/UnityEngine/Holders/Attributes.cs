@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's script attributes (UnityEngine.HideInInspector, SerializeField, Space, RequireComponent, AddComponentMenu, ExecuteInEditMode): markers only.
+// Stand-in for the Unity engine's script attributes (UnityEngine.HideInInspector, SerializeField, Space, RequireComponent, AddComponentMenu, ExecuteInEditMode): markers; GameObject.AddComponent honours RequireComponent.
 using System;
 
 namespace UnityEngine
