@@ -37,7 +37,7 @@ namespace ParkingGame.Gameplay
         /// <summary>
         /// Seconds of play since the game started; it stops counting when the game ends.
         /// </summary>
-        public float ElapsedTime { get; private set; }
+        public float ElapsedTime { get; internal set; }
 
         public bool IsGameStarted
         {
