@@ -58,7 +58,7 @@ public class GameObjectAnimation : MonoBehaviour
         {
             return;
         }
-        time = Mathf.Clamp(time + direction * Time.deltaTime, 0f, TotalDuration());
+        time = Mathf.Clamp(time + direction * Time.unscaledDeltaTime, 0f, TotalDuration());
         Apply();
         if (time <= 0f || time >= TotalDuration())
         {

@@ -84,11 +84,12 @@ public class GameStateRecorder : MonoBehaviour
     }
 
     /// <summary>
-    /// Pauses the running game and rewinds it; only a recording game can be rewound.
+    /// Pauses the running game and rewinds it; only a game that is played and recorded can be
+    /// rewound.
     /// </summary>
     public void StartRewind()
     {
-        if (State != RecorderState.Recording)
+        if (State != RecorderState.Recording || !GameManager.Instance.IsGameStarted)
         {
             return;
         }
@@ -130,11 +131,13 @@ public class GameStateRecorder : MonoBehaviour
 
     void HandleGameStopped()
     {
-        if (State == RecorderState.Rewinding)
+        bool wasRewinding = State == RecorderState.Rewinding;
+        SetState(RecorderState.Idle);
+        if (wasRewinding)
         {
             Time.timeScale = 1f;
+            RewindOnDemandStateChanged(false);
         }
-        SetState(RecorderState.Idle);
     }
 
     void SetState(RecorderState state)

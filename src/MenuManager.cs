@@ -79,8 +79,16 @@ public class MenuManager : MonoBehaviour
         }
     }
 
-    private MenuWindow GetMenu(string menuName)
+    public MenuWindow GetMenu(string menuName)
     {
         return GetComponentsInChildren<MenuWindow>(true).FirstOrDefault(x => x.name == menuName);
+    }
+
+    public void CloseMenu(MenuWindow menu, bool animated)
+    {
+        if (menu != null)
+        {
+            CloseMenu(menu.name, animated);
+        }
     }
 }

@@ -40,6 +40,10 @@ public class MoveCameraTargetCommand : MonoBehaviour
         button.ButtonDown += new System.Action<Button>(HandleButtonDown);
         // A cancelled press stops the movement the same way as a release.
         button.ButtonCancel += new System.Action<Button>(HandleButtonUp);
+        if (GameManager.Instance != null)
+        {
+            GameManager.Instance.GameRestart += handleGameRestarted;
+        }
     }
     void handleGameRestarted()
     {

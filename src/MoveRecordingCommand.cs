@@ -42,6 +42,10 @@ public class MoveRecordingCommand : MonoBehaviour
         button.ButtonDown += new System.Action<Button>(HandleButtonDown);
         button.ButtonUp += new System.Action<Button>(HandleButtonUp);
         button.ButtonCancel += new System.Action<Button>(HandleButtonUp);
+        if (GameManager.Instance != null)
+        {
+            GameManager.Instance.GameRestart += handleGameRestarted;
+        }
 
         // Only with no initialization done yet does the object stay active regardless of
         // reachability or the remote flag.

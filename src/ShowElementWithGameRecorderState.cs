@@ -14,6 +14,7 @@ public class ShowElementWithGameRecorderState : MonoBehaviour
         if (GameStateRecorder.Instance != null && GameStateRecorder.Instance.RecordingEnabled)
         {
             GameStateRecorder.Instance.StateChanged += new System.Action<GameStateRecorder.RecorderState>(HandleStateChanged);
+            SetState();
         }
         else
         {

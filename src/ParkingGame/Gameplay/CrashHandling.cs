@@ -32,6 +32,10 @@ namespace ParkingGame.Gameplay
         void Start()
         {
             GameManager.Instance.GameRestart += StopAllCoroutines;
+            if (GameStateRecorder.Instance != null)
+            {
+                GameStateRecorder.Instance.StateChanged += HandleRecorderStateChanged;
+            }
         }
 
         void OnDestroy()
@@ -51,6 +55,17 @@ namespace ParkingGame.Gameplay
         {
             yield return new WaitForSeconds(delaySeconds);
             ShouldGameEnd(CrashHandlingResult.Lose);
+        }
+
+        /// <summary>
+        /// A rewind drops the crash still waiting, as it re-arms the end zones.
+        /// </summary>
+        void HandleRecorderStateChanged(GameStateRecorder.RecorderState state)
+        {
+            if (state == GameStateRecorder.RecorderState.Rewinding)
+            {
+                StopAllCoroutines();
+            }
         }
     }
 }

@@ -41,6 +41,10 @@ namespace ParkingGame.Waypoints
                 return;
             }
             waypoint.Visited = waypoint == Waypoints.First(x => !x.Visited);
+            if (waypoint.Visited && waypoint.GetComponentInChildren<WaypointColorChange>() != null)
+            {
+                waypoint.GetComponentInChildren<WaypointColorChange>().ChangeMaterial();
+            }
             WaypointVisited(waypoint, waypoint.Visited);
         }
     }

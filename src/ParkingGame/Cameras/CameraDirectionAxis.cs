@@ -1,0 +1,17 @@
+namespace ParkingGame.Cameras
+{
+    /// <summary>
+    /// The axis and sense along which the car camera's target is moved; none puts it back on the
+    /// vehicle.
+    /// </summary>
+    public enum CameraDirectionAxis
+    {
+        Plus_X_Axis,
+        Plus_Y_Axis,
+        Plus_Z_Axis,
+        Minus_X_Axis,
+        Minus_Y_Axis,
+        Minus_Z_Axis,
+        none
+    }
+}
