@@ -93,9 +93,7 @@ public class GameStateRecorder : MonoBehaviour
         {
             return;
         }
-        Time.timeScale = 0f;
         SetState(RecorderState.Rewinding);
-        RewindOnDemandStateChanged(true);
     }
 
     /// <summary>
@@ -107,10 +105,8 @@ public class GameStateRecorder : MonoBehaviour
         {
             return;
         }
-        Time.timeScale = 1f;
         recordingEndTime = GameManager.Instance.ElapsedTime;
         SetState(RecorderState.Recording);
-        RewindOnDemandStateChanged(false);
     }
 
     /// <summary>
@@ -131,18 +127,24 @@ public class GameStateRecorder : MonoBehaviour
 
     void HandleGameStopped()
     {
-        bool wasRewinding = State == RecorderState.Rewinding;
         SetState(RecorderState.Idle);
-        if (wasRewinding)
-        {
-            Time.timeScale = 1f;
-            RewindOnDemandStateChanged(false);
-        }
     }
 
+    /// <summary>
+    /// A rewind holds the game's time still while it lasts.
+    /// </summary>
     void SetState(RecorderState state)
     {
+        bool rewindChanged = (State == RecorderState.Rewinding) != (state == RecorderState.Rewinding);
         State = state;
+        if (rewindChanged)
+        {
+            Time.timeScale = state == RecorderState.Rewinding ? 0f : 1f;
+        }
         StateChanged(state);
+        if (rewindChanged)
+        {
+            RewindOnDemandStateChanged(state == RecorderState.Rewinding);
+        }
     }
 }
