@@ -22,7 +22,7 @@ public class GameStateRecorder : MonoBehaviour
     public event Action<RecorderState> StateChanged = delegate { };
 
     /// <summary>
-    /// True when a rewind is asked for, false when the game goes on from the rewound time.
+    /// True when a rewind is asked for, false when the rewind ends.
     /// </summary>
     public event Action<bool> RewindOnDemandStateChanged = delegate { };
 
