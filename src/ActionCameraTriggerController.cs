@@ -162,7 +162,7 @@ public class ActionCameraTriggerController : LevelElement
         {
             disassembledVectors = new float[camerasAmount][];
         }
-        if (camPositions == null || camPositions.Length == 0)
+        if (camPositions == null || camPositions.Length != camerasAmount)
         {
             camPositions = new Vector3[camerasAmount];
         }

@@ -51,9 +51,10 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
 
 	protected override void ResetTriggerState()
 	{
-		// Decrements only if this trigger had counted an entry, so the count stays balanced.
+		// Counts the vehicle out only if this trigger had counted it in, so the count stays balanced
+		// and the last one restores the default mode.
 		if( isActive )
-			activeTriggersCount--;
+			VehicleExitedTrigger( null );
 		isActive = false;
 	}
 

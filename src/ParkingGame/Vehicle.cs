@@ -8,5 +8,20 @@ namespace ParkingGame
     /// </summary>
     public class Vehicle : MonoBehaviour
     {
+        /// <summary>
+        /// The vehicle's speed, from its rigidbody.
+        /// </summary>
+        public float Velocity
+        {
+            get { return GetComponent<Rigidbody>().velocity.magnitude; }
+        }
+
+        /// <summary>
+        /// The speed along the vehicle's heading: positive forward, negative in reverse.
+        /// </summary>
+        public float DrivingDirection
+        {
+            get { return Vector3.Dot(GetComponent<Rigidbody>().velocity, transform.forward); }
+        }
     }
 }

@@ -11,4 +11,17 @@ public class DragObserver : MonoBehaviour
     {
         Instance = this;
     }
+
+    /// <summary>Raised as a touch drags over the screen, with its move in pixels.</summary>
+    public event System.Action<Vector2> Dragged;
+
+    /// <summary>The framework's call when a touch moves over the screen.</summary>
+    public void OnDrag(Vector2 pixels)
+    {
+        if (Dragged != null)
+        {
+            Dragged(pixels);
+        }
+    }
 }
+
