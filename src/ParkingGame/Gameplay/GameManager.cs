@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ParkingGame.Levels;
+using ParkingGame.Scoring;
 using Settings;
 using UnityEngine;
 
@@ -91,6 +92,7 @@ namespace ParkingGame.Gameplay
             GameState = GameState.WaitingForPlayer;
             var levelSettings = GameSettings.Instance.levelSettings;
             CurrentLevelSettings = LevelDataManager.Instance.LoadLevel(levelSettings.LevelName, levelSettings.GameMode);
+            CurrentScoreData = LoadScoreData();
 
             var elements = LevelElementManager.Instance.Elements.ToList();
             foreach (var finishMonitor in elements.OfType<GameFinishMonitor>())
@@ -157,7 +159,93 @@ namespace ParkingGame.Gameplay
         void HandleAnimationFinished()
         {
             GameState = GameState.EndGameScreen;
+            SaveScore();
             GameFinished();
+            CurrentScoreData = LoadScoreData();
+            LevelDataReloaded();
+        }
+
+        /// <summary>
+        /// Raised after a game has ended, once the level's saved score has been read again with the
+        /// game's result in it.
+        /// </summary>
+        public event Action LevelDataReloaded = delegate { };
+
+        /// <summary>
+        /// The result of the game that has just ended: its stars and its time.
+        /// </summary>
+        public LevelScoreData Score { get; private set; }
+
+        /// <summary>
+        /// The best result saved for the level; until the game has ended it is the one saved before.
+        /// </summary>
+        public LevelScoreData CurrentScoreData { get; private set; }
+
+        /// <summary>
+        /// The level's place in its mode's level list, from 0; -1 when it is not listed.
+        /// </summary>
+        public int LevelIndex
+        {
+            get
+            {
+                var levelSettings = GameSettings.Instance.levelSettings;
+                return Array.IndexOf(LevelDataManager.Instance.GetLevelList(levelSettings.GameMode), levelSettings.LevelName);
+            }
+        }
+
+        /// <summary>
+        /// Whether a level follows this one and is open: a level opens once the one before it has
+        /// stars.
+        /// </summary>
+        public bool NextUnlocked
+        {
+            get
+            {
+                GameMode gameMode = GameSettings.Instance.levelSettings.GameMode;
+                return GetNextLevelName(ref gameMode, LevelIndex) != null && LoadScoreData().StarCount > 0;
+            }
+        }
+
+        /// <summary>
+        /// The level after the given one in the mode; after the mode's last level, the first level
+        /// of the next mode in the config's mode order, and the mode is changed to it. Null when no
+        /// level follows.
+        /// </summary>
+        public string GetNextLevelName(ref GameMode gameMode, int levelIndex)
+        {
+            string[] levels = LevelDataManager.Instance.GetLevelList(gameMode);
+            if (levelIndex + 1 < levels.Length)
+            {
+                return levels[levelIndex + 1];
+            }
+            GameMode[] modeOrder = GameConfiguration.GameConfigDataManager.Instance.Config.GameModeOrder;
+            int modeIndex = Array.IndexOf(modeOrder, gameMode);
+            if (modeIndex >= 0 && modeIndex + 1 < modeOrder.Length && LevelDataManager.Instance.GetLevelList(modeOrder[modeIndex + 1]).Length > 0)
+            {
+                gameMode = modeOrder[modeIndex + 1];
+                return LevelDataManager.Instance.GetLevelList(gameMode)[0];
+            }
+            return null;
+        }
+
+        private LevelScoreData LoadScoreData()
+        {
+            var levelSettings = GameSettings.Instance.levelSettings;
+            return LevelScoreDataManager.Instance.LoadLevelScore(levelSettings.GameMode, levelSettings.GameDifficulty, levelSettings.VehicleType, levelSettings.LevelName);
+        }
+
+        /// <summary>
+        /// A won game earns 3 stars within the level's target time, 2 within twice that time and 1
+        /// after; a lost one earns none. The level keeps its best result.
+        /// </summary>
+        private void SaveScore()
+        {
+            int stars = GameResult != GameResult.Success ? 0
+                : ElapsedTime <= CurrentLevelSettings.TargetTime ? 3
+                : ElapsedTime <= 2 * CurrentLevelSettings.TargetTime ? 2 : 1;
+            Score = new LevelScoreData { StarCount = stars, TimeBest = ElapsedTime };
+            var levelSettings = GameSettings.Instance.levelSettings;
+            LevelScoreDataManager.Instance.SaveLevelScore(levelSettings.GameMode, levelSettings.GameDifficulty, levelSettings.VehicleType, levelSettings.LevelName, Score);
         }
     }
 }
