@@ -198,7 +198,7 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
         endStarCount = ParkingGame.Gameplay.GameManager.Instance.Score.StarCount;
 
         // Pays only for a successful run that beats a previous best below 3 stars.
-        if( ParkingGame.Gameplay.GameManager.Instance.GameResult == ParkingGame.Gameplay.GameResult.SUCCESS && ( endStarCount - startStarCount ) > 0 && startStarCount < 3 )
+        if( ParkingGame.Gameplay.GameManager.Instance.GameResult == ParkingGame.Gameplay.GameResult.Success && ( endStarCount - startStarCount ) > 0 && startStarCount < 3 )
 		{
 
             // Each new star pays a quarter of the base reward, and reaching 3 stars adds one more

@@ -83,4 +83,12 @@ public class MenuManager : MonoBehaviour
     {
         return GetComponentsInChildren<MenuWindow>(true).FirstOrDefault(x => x.name == menuName);
     }
+
+    /// <summary>
+    /// The popup menu on top of the opened menus, null when none is open.
+    /// </summary>
+    public MenuWindow CurrentPopupMenu
+    {
+        get { return openedMenus.LastOrDefault(x => x.isPopup); }
+    }
 }

@@ -5,4 +5,8 @@ using UnityEngine;
 /// </summary>
 public class MenuWindow : MonoBehaviour
 {
+    /// <summary>
+    /// Marks a popup; MenuManager.CurrentPopupMenu is the open popup on top.
+    /// </summary>
+    public bool isPopup;
 }

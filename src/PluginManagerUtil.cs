@@ -16,4 +16,12 @@ public static class PluginManagerUtil
         bool value;
         return bool.TryParse(PluginManager.GetParameter(paramName), out value) ? value : defaultValue;
     }
+
+    /// <summary>
+    /// An unset parameter reads as string.Empty.
+    /// </summary>
+    public static string GetRemoteParameter(RemoteParamName paramName)
+    {
+        return PluginManager.GetParameter(paramName.ToString());
+    }
 }

@@ -3,5 +3,6 @@
 /// </summary>
 public enum RemoteParamName
 {
-    DISPLAY_BUILD_INFO
+    DISPLAY_BUILD_INFO,
+    SALE_POPUP
 }

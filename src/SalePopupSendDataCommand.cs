@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class SalePopupSendDataCommand : ButtonCommand {
     public bool IsShopButton;
 
-    protected override void HandlePressed(UnityEngine.UI.Button button)
+    protected override void HandlePressed(Button button)
     {
         base.HandlePressed(button);
         SendDataToServer();

@@ -32,9 +32,9 @@ public class SetGarageVehicleName : MonoBehaviour
     void Start()
     {
         GarageConfigDataManager.Instance.Config.CurrentGarageVehicleTypeChanged += HandleCurrentGarageVehicleTypeChanged;
-        // A stored value outside the enum formats as a number, fails IsDefined, and falls back to
-        // the level's default vehicle.
-        if (System.Enum.IsDefined(typeof(VehicleType), GarageConfigDataManager.Instance.Config.CurrentVehicleType.ToString()))
+        // Unknown (nothing chosen yet) or a stored value outside the enum, which formats as a
+        // number and fails IsDefined, falls back to the level's default vehicle.
+        if (GarageConfigDataManager.Instance.Config.CurrentVehicleType != VehicleType.Unknown && System.Enum.IsDefined(typeof(VehicleType), GarageConfigDataManager.Instance.Config.CurrentVehicleType.ToString()))
         {
             HandleCurrentGarageVehicleTypeChanged(GarageConfigDataManager.Instance.Config.CurrentVehicleType); // initialize 
         }

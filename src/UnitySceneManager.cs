@@ -14,6 +14,16 @@ public static class UnitySceneManager
 
     public static void LoadUnityScene(string sceneName)
     {
+        IsLoading = true;
         Application.LoadLevel(sceneName);
+        IsLoading = false;
+        LoadSceneFinished(sceneName);
     }
+
+    /// <summary>
+    /// Raised with the scene's name once it has loaded.
+    /// </summary>
+    public static event System.Action<string> LoadSceneFinished = delegate { };
+
+    public static bool IsLoading { get; private set; }
 }

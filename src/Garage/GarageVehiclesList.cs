@@ -1,6 +1,7 @@
 using ParkingGame.GameConfiguration;
 using Settings;
 using UnityEngine;
+using Performance = ParkingGame.Performance;
 
 namespace Garage
 {

@@ -25,4 +25,10 @@ public static class PluginManager
     {
         LoggedEvents.Add(new KeyValuePair<string, Dictionary<string, string>>(eventName, parameters));
     }
+
+    /// <summary>No ad is ever shown.</summary>
+    public static bool IsAdVisible()
+    {
+        return false;
+    }
 }

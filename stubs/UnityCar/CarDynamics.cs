@@ -8,4 +8,8 @@ public class CarDynamics : MonoBehaviour
 public class Drivetrain : MonoBehaviour
 {
     public int gear;
+
+    /// <summary>The engine's peak power and torque, which car setups set.</summary>
+    public float maxPower;
+    public float maxTorque;
 }

@@ -101,6 +101,7 @@ namespace ParkingGame.Gameplay
             }
             var vehicleElement = elements.FirstOrDefault(x => LevelDataManager.Instance.IsCarPath(x.elementPath));
             Vehicle = vehicleElement == null ? null : vehicleElement.GetComponent<Vehicle>();
+            Garage.GarageUpgrades.LoadUpgradedUnityCarSettings(levelSettings.VehicleType);
 
             IsLevelLoaded = true;
             LevelLoaded();

@@ -33,5 +33,13 @@ namespace ParkingGame.Performance
         {
             return PerformanceClass <= performanceClass;
         }
+
+        /// <summary>
+        /// Lets shaders draw their detailed versions only on devices faster than Slow.
+        /// </summary>
+        public void SetShaders()
+        {
+            UnityEngine.Shader.globalMaximumLOD = ClassSlowerEqual(DevicePerformanceClass.Slow) ? 200 : int.MaxValue;
+        }
     }
 }

@@ -51,6 +51,8 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(YieldPhase.Update);
             ForEachRunning("LateUpdate");
+            ForEachRunning("OnGUI");
+            GUI.click = null;
             ResumeCoroutines(YieldPhase.EndOfFrame);
             Input.pressed.Clear();
             Input.released.Clear();
@@ -122,6 +124,7 @@ namespace UnityEngine
             Resources.Clear();
             PlayerPrefs.DeleteAll();
             Input.held.Clear();
+            GUI.click = null;
             Time.Reset();
         }
 
@@ -358,6 +361,13 @@ namespace UnityEngine
                 }
                 Call(pending.owner, pending.methodName, null);
             }
+        }
+
+        /// <summary>A click at a GUI point (pixels from the top left of the screen) that the GUI.Button calls of the next
+        /// frame's OnGUI pass see.</summary>
+        public static void ClickGUI(Vector2 position)
+        {
+            GUI.click = position;
         }
     }
 }

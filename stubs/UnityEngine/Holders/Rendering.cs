@@ -150,6 +150,9 @@ namespace UnityEngine
                 return shader;
             }
         }
+
+        /// <summary>The highest shader level of detail drawn; all of them by default.</summary>
+        public static int globalMaximumLOD { get; set; } = int.MaxValue;
     }
 
     public class Material : Object
