@@ -28,13 +28,13 @@ public class GarageTests : IDisposable
     /// <summary>
     /// A fresh start, the garage config read again from the prefs.
     /// </summary>
-    public static void Reset()
+    internal static void Reset()
     {
         GameScene.Reset();
         ReloadGarageConfig();
     }
 
-    public static void ReloadGarageConfig()
+    internal static void ReloadGarageConfig()
     {
         typeof(GarageConfigDataManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
@@ -42,7 +42,7 @@ public class GarageTests : IDisposable
     /// <summary>
     /// The host's touch on a Button: down then up on its collider.
     /// </summary>
-    public static void Press(Component button)
+    internal static void Press(Component button)
     {
         var observer = button.GetComponent<ObserverCollider>();
         observer.OnTouchDown(new ObserverTouch());
