@@ -84,6 +84,14 @@ public class MenuManager : MonoBehaviour
         return GetComponentsInChildren<MenuWindow>(true).FirstOrDefault(x => x.name == menuName);
     }
 
+    /// <summary>
+    /// The popup menu on top of the opened menus, null when none is open.
+    /// </summary>
+    public MenuWindow CurrentPopupMenu
+    {
+        get { return openedMenus.LastOrDefault(x => x.isPopup); }
+    }
+
     public void CloseMenu(MenuWindow menu, bool animated)
     {
         if (menu != null)
