@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -15,5 +17,17 @@ public static class UnitySceneManager
     public static void LoadUnityScene(string sceneName)
     {
         Application.LoadLevel(sceneName);
+        CoroutineHost.HostCoroutine(FinishLoading(sceneName));
+    }
+
+    /// <summary>
+    /// Raised with the scene's name once its objects are there, on the frame after LoadUnityScene.
+    /// </summary>
+    public static event Action<string> LoadSceneFinished = delegate { };
+
+    private static IEnumerator FinishLoading(string sceneName)
+    {
+        yield return null;
+        LoadSceneFinished(sceneName);
     }
 }

@@ -1,6 +1,7 @@
 using AndroidTools;
 using System.Collections;
 using UnityEngine;
+using Performance = ParkingGame.Performance;
 
 namespace AndroidTools
 {
@@ -243,6 +244,8 @@ public class FPSQualityChanger : MonoBehaviour
 
 
 	IEnumerator FPS(){
+		// Frames counted before the test's settling wait are left out.
+		ResetCount();
 		while( mesureFPS )
 		{
 			if(frames != 0)

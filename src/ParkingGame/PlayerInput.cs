@@ -21,5 +21,10 @@ namespace ParkingGame
         {
             Instance = this;
         }
+
+        /// <summary>
+        /// From 0 (released) to 1 (full throttle).
+        /// </summary>
+        public float Throttle { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace ParkingGame
@@ -21,6 +22,25 @@ namespace ParkingGame
                 bounds.Encapsulate(renderer.bounds);
             }
             return bounds;
+        }
+
+        /// <summary>
+        /// Waits the given number of frames.
+        /// </summary>
+        public static IEnumerator WaitForFrames(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                yield return null;
+            }
+        }
+
+        /// <summary>
+        /// Whether the device has less memory than the given megabytes.
+        /// </summary>
+        public static bool IsLoMemory(int thresholdRam)
+        {
+            return SystemInfo.systemMemorySize < thresholdRam;
         }
     }
 }

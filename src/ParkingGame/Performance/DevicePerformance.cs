@@ -1,7 +1,9 @@
+using UnityEngine;
+
 namespace ParkingGame.Performance
 {
     /// <summary>
-    /// The performance class of this device; Fast until it is set otherwise.
+    /// The performance class of this device; Fast until it is set otherwise, and kept between starts.
     /// </summary>
     public class DevicePerformance
     {
@@ -19,11 +21,12 @@ namespace ParkingGame.Performance
             }
         }
 
-        public DevicePerformanceClass PerformanceClass { get; private set; } = DevicePerformanceClass.Fast;
+        public DevicePerformanceClass PerformanceClass { get; private set; } = (DevicePerformanceClass)PlayerPrefs.GetInt(PerformanceClassKey, (int)DevicePerformanceClass.Fast);
 
         public void SetPerformanceClass(DevicePerformanceClass performanceClass)
         {
             PerformanceClass = performanceClass;
+            PlayerPrefs.SetInt(PerformanceClassKey, (int)performanceClass);
         }
 
         /// <summary>
@@ -33,5 +36,7 @@ namespace ParkingGame.Performance
         {
             return PerformanceClass <= performanceClass;
         }
+
+        private const string PerformanceClassKey = "DevicePerformanceClass";
     }
 }

@@ -6,6 +6,7 @@ namespace ParkingGame.Performance
     public enum DevicePerformanceClass
     {
         Slow,
+        Medium,
         Fast
     }
 }

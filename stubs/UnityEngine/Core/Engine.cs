@@ -267,6 +267,11 @@ namespace UnityEngine
             {
                 c.finished = true;
                 coroutines.Remove(c);
+                // As in Unity, a coroutine that yielded this one goes on in the same frame.
+                foreach (Coroutine waiting in coroutines.Where(w => w.waitingFor == (object)c).ToList())
+                {
+                    Step(waiting);
+                }
                 return;
             }
             c.waitingFor = c.routine.Current;
