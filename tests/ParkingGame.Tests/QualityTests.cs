@@ -29,6 +29,12 @@ public class QualityTests : IDisposable
         get { return AndroidQualityChangeManager.Instance.GetFirstRunState(); }
     }
 
+    private static void AssertQuality(DevicePerformanceClass performanceClass, FirstRunState state)
+    {
+        Assert.Equal(performanceClass, Class);
+        Assert.Equal(state, State);
+    }
+
     /// <summary>
     /// A start of the application on a device with the given memory: the singletons of the last process are gone, what it
     /// saved is kept; the quality objects of the first scene run their first frame.
@@ -94,30 +100,26 @@ public class QualityTests : IDisposable
     public void TheFirstStartPicksTheClassFromMemoryAndSlowFrameRatesInTheMenuAndInGameLowerIt()
     {
         StartApplication(512);
-        Assert.Equal(DevicePerformanceClass.Slow, Class);
-        Assert.Equal(FirstRunState.FirstRun, State);
+        AssertQuality(DevicePerformanceClass.Slow, FirstRunState.FirstRun);
 
         GameScene.Reset();
         StartApplication(1536);
-        Assert.Equal(DevicePerformanceClass.Medium, Class);
-        Assert.Equal(FirstRunState.FirstRunNotInGame, State);
+        AssertQuality(DevicePerformanceClass.Medium, FirstRunState.FirstRunNotInGame);
 
         GameScene.Reset();
         StartApplication(4096);
-        Assert.Equal(DevicePerformanceClass.Fast, Class);
+        AssertQuality(DevicePerformanceClass.Fast, FirstRunState.FirstRunNotInGame);
         AndroidQualityChangeManager.Instance.minFPSInMenuToMediumQuality = 50f;
         ShowMenu();
         Measure(60f, 10f);
         Assert.Equal(DevicePerformanceClass.Fast, Class);
         ShowMenu();
         Measure(25f);
-        Assert.Equal(DevicePerformanceClass.Medium, Class);
-        Assert.Equal(FirstRunState.FirstRunNotInGame, State);
+        AssertQuality(DevicePerformanceClass.Medium, FirstRunState.FirstRunNotInGame);
 
         PlayGame();
         Measure(15f);
-        Assert.Equal(DevicePerformanceClass.Slow, Class);
-        Assert.Equal(FirstRunState.FirstRunDone, State);
+        AssertQuality(DevicePerformanceClass.Slow, FirstRunState.FirstRunDone);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -131,15 +133,13 @@ public class QualityTests : IDisposable
         menu.transform.SetParent(MenuManager.Instance.transform, false);
         Measure(15f);
         Assert.Same(menu.GetComponent<MenuWindow>(), MenuManager.Instance.CurrentMenu);
-        Assert.Equal(DevicePerformanceClass.Fast, Class);
-        Assert.Equal(FirstRunState.FirstRunDone, State);
+        AssertQuality(DevicePerformanceClass.Fast, FirstRunState.FirstRunDone);
 
         GameScene.Reset();
         StartApplication(4096);
         PlayGame();
         Measure(60f);
-        Assert.Equal(DevicePerformanceClass.Fast, Class);
-        Assert.Equal(FirstRunState.FirstRunDone, State);
+        AssertQuality(DevicePerformanceClass.Fast, FirstRunState.FirstRunDone);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -152,17 +152,14 @@ public class QualityTests : IDisposable
         Assert.Equal(FirstRunState.FirstRun, State);
 
         run = StartApplication(4096);
-        Assert.Equal(FirstRunState.FirstRunNotInGame, State);
-        Assert.Equal(DevicePerformanceClass.Fast, Class);
+        AssertQuality(DevicePerformanceClass.Fast, FirstRunState.FirstRunNotInGame);
         EndApplication(run, true);
 
         StartApplication(4096);
-        Assert.Equal(DevicePerformanceClass.Slow, Class);
-        Assert.Equal(FirstRunState.FirstRunDone, State);
+        AssertQuality(DevicePerformanceClass.Slow, FirstRunState.FirstRunDone);
 
         StartApplication(4096);
-        Assert.Equal(DevicePerformanceClass.Slow, Class);
-        Assert.Equal(FirstRunState.FirstRunDone, State);
+        AssertQuality(DevicePerformanceClass.Slow, FirstRunState.FirstRunDone);
         Assert.Empty(Engine.Exceptions);
     }
 }
