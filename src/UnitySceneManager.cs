@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -16,18 +15,23 @@ public static class UnitySceneManager
 
     public static void LoadUnityScene(string sceneName)
     {
+        IsLoading = true;
         Application.LoadLevel(sceneName);
         CoroutineHost.HostCoroutine(FinishLoading(sceneName));
     }
 
     /// <summary>
-    /// Raised with the scene's name once its objects are there, on the frame after LoadUnityScene.
+    /// Raised with the scene's name once it has loaded: on the frame after LoadUnityScene, when the
+    /// scene's objects are there.
     /// </summary>
-    public static event Action<string> LoadSceneFinished = delegate { };
+    public static event System.Action<string> LoadSceneFinished = delegate { };
+
+    public static bool IsLoading { get; private set; }
 
     private static IEnumerator FinishLoading(string sceneName)
     {
         yield return null;
+        IsLoading = false;
         LoadSceneFinished(sceneName);
     }
 }

@@ -37,6 +37,14 @@ namespace ParkingGame.Performance
             return PerformanceClass <= performanceClass;
         }
 
+        /// <summary>
+        /// Lets shaders draw their detailed versions only on devices faster than Slow.
+        /// </summary>
+        public void SetShaders()
+        {
+            UnityEngine.Shader.globalMaximumLOD = ClassSlowerEqual(DevicePerformanceClass.Slow) ? 200 : int.MaxValue;
+        }
+
         private const string PerformanceClassKey = "DevicePerformanceClass";
     }
 }
