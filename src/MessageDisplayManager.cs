@@ -45,4 +45,12 @@ public class MessageDisplayManager : MonoBehaviour
             GUI.Label(new Rect(0f, Screen.height * 0.4f, Screen.width, 40f), Message);
         }
     }
+
+    /// <summary>
+    /// Shows the message as a warning, for as long as the other warnings show.
+    /// </summary>
+    public void DisplayMessage(string message)
+    {
+        DisplayMessage(message, MessageStyle.Warning, 0.25f, 2f);
+    }
 }

@@ -5,7 +5,6 @@ using ParkingGame.Gameplay;
 using ParkingGame.Levels;
 using Settings;
 using UnityEngine;
-using VehiclePhysics;
 
 namespace CyroRex{
     /// <summary>
@@ -134,7 +133,7 @@ namespace CyroRex{
         private void HandleGameFinished () {
             if ( saveOnGameFinish) {
                 LevelScoreData levelScoreData = GameManager.Instance.CurrentScoreData;
-                if (GameManager.Instance.GameResult == GameResult.PASSED) {
+                if (GameManager.Instance.GameResult == GameResult.Success) {
                     // A pass is saved when no best time exists yet or when elapsed plus penalty
                     // time equals or beats it. Example: best 40, run 35 + 3 = 38 saves.
                     if (levelScoreData.TimeBest <= 0 || levelScoreData.TimeBest >= GameManager.Instance.ElapsedTime + GameManager.Instance.PenaltyTime ) {
@@ -169,7 +168,7 @@ namespace CyroRex{
         public void PlayGhost (float delay) {
             // Only a waiting ghost is started, and never when playOnStart already starts it with
             // the game.
-            if (!playOnStart && ghostCar && ghostCar.state == GhostPlayer.State.Waiting) {
+            if (!playOnStart && ghostCar && ghostCar.state == GhostPlayer.State.idle) {
                 ghostCar.Invoke("Play", delay);
             }
         }
@@ -229,7 +228,7 @@ namespace CyroRex{
 
             // Bundled ghosts come from Resources without an extension, and saved ones from the
             // persistent data folder with it.
-            if (gle != null || loadGhostAssetOnStart){
+            if ((gle != null && gle.loadGhostFileFromResources) || loadGhostAssetOnStart){
                 TextAsset ghostAsset = Resources.Load("Ghosts/GhostsFiles/" + filename) as TextAsset;
                 if(ghostAsset != null)
                 {

@@ -137,9 +137,12 @@ namespace CyroRex
                 else
                 {
                     // On the last frame there is nothing ahead, so the targets below copy the
-                    // current ones and the ghost holds still.
+                    // current ones, the ghost holds still and playback ends.
                     nextGhostRecord = null;
                     nextFrameProgress = 0f;
+                    play = false;
+                    state = State.finish;
+                    OnPlaybackEnded();
                 }
             }
 
@@ -233,8 +236,7 @@ namespace CyroRex
 
         /// <summary>
         /// Walks from the estimated index to the frame matching frameTime, keeping j as the closest
-        /// seen. The counter i caps the walk at Data.Length steps. The result can be -1 when the
-        /// forward walk stops at index 0.
+        /// seen. The counter i caps the walk at Data.Length steps.
         /// </summary>
         protected int GetFrameIndex(float frameTime, int aproximateFrameIndex)
         {
@@ -295,9 +297,9 @@ namespace CyroRex
                             break;
                         }
                     }
-                    // A forward walk that ran without hitting the cap stepped one past the target,
-                    // so it backs up to the frame before frameTime.
-                    if (i < loadedGhostData.Data.Length)
+                    // A forward walk that ran without hitting the cap and stepped past the target
+                    // backs up to the frame before frameTime; past the last frame it stays there.
+                    if (i < loadedGhostData.Data.Length && record.FrameTime > frameTime)
                     {
                         --index;
                     }

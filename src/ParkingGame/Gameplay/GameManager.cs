@@ -159,5 +159,11 @@ namespace ParkingGame.Gameplay
             GameState = GameState.EndGameScreen;
             GameFinished();
         }
+
+        /// <summary>
+        /// Seconds added to the elapsed time as penalties when runs are compared; nothing in the
+        /// game gives a penalty, so it stays 0.
+        /// </summary>
+        public float PenaltyTime { get; private set; }
     }
 }

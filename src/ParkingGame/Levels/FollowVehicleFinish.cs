@@ -234,13 +234,13 @@ namespace ParkingGame.Levels
         }
         
         /// <summary>
-        /// Warning bounds are mapped onto the bar's 0 to 1 range. Example: min 5, warnings 10 and
-        /// 20, max 30 give 0.2 and 0.6.
+        /// Warning bounds are mapped onto the bar's 0 to 1 progress, as SetIndicator maps the
+        /// distance. Example: min 5, warnings 10 and 20, max 30 give 0.4 and 0.8.
         /// </summary>
         void InitIndicators ()
         {
-			float norm1 = (minDistanceWarning - minDistance) / (maxDistance - minDistance);
-			float norm2 = (maxDistanceWarning - minDistance) / (maxDistance - minDistance);
+			float norm1 = 1.0f - (maxDistanceWarning - minDistance) / (maxDistance - minDistance);
+			float norm2 = 1.0f - (minDistanceWarning - minDistance) / (maxDistance - minDistance);
 			FollowIndicator.Instance.barProgress.colorZones [0].changeValue = norm1;
 			FollowIndicator.Instance.barProgress.colorZones [1].changeValue = norm2;
 
