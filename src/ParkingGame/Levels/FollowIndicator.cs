@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using ParkingGame.Gameplay;
 using UnityEngine;
 
 namespace ParkingGame.Levels
@@ -111,19 +110,6 @@ namespace ParkingGame.Levels
         void Awake()
         {
             Instance = this;
-        }
-
-        void Start()
-        {
-            GameManager.Instance.GameRestart += HideDistanceTimer;
-        }
-
-        void OnDestroy()
-        {
-            if (GameManager.Instance != null)
-            {
-                GameManager.Instance.GameRestart -= HideDistanceTimer;
-            }
         }
 
         public void ShowIndicator()
