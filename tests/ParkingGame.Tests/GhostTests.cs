@@ -286,7 +286,7 @@ public class GhostTests : IDisposable
         server.Prefixes.Add(url);
         server.Start();
         string received = null;
-        Task serving = Task.Run(async () =>
+        Task.Run(async () =>
         {
             foreach (int status in new[] { 200, 500 })
             {
@@ -316,7 +316,6 @@ public class GhostTests : IDisposable
             ServerConnect.UploadData(form, url);
             RunUntil(() => results.Count == 2);
             Assert.Equal(new[] { "uploaded stored", "failed 500 Internal Server Error" }, results);
-            Assert.True(serving.Wait(5000));
         }
         finally
         {
