@@ -22,7 +22,7 @@ public class GameStateRecorder : MonoBehaviour
     public event Action<RecorderState> StateChanged = delegate { };
 
     /// <summary>
-    /// True when a rewind is asked for, false when the game goes on from the rewound time.
+    /// True when a rewind is asked for, false when the rewind ends.
     /// </summary>
     public event Action<bool> RewindOnDemandStateChanged = delegate { };
 
@@ -84,17 +84,16 @@ public class GameStateRecorder : MonoBehaviour
     }
 
     /// <summary>
-    /// Pauses the running game and rewinds it; only a recording game can be rewound.
+    /// Pauses the running game and rewinds it; only a game that is played and recorded can be
+    /// rewound.
     /// </summary>
     public void StartRewind()
     {
-        if (State != RecorderState.Recording)
+        if (State != RecorderState.Recording || !GameManager.Instance.IsGameStarted)
         {
             return;
         }
-        Time.timeScale = 0f;
         SetState(RecorderState.Rewinding);
-        RewindOnDemandStateChanged(true);
     }
 
     /// <summary>
@@ -106,10 +105,8 @@ public class GameStateRecorder : MonoBehaviour
         {
             return;
         }
-        Time.timeScale = 1f;
         recordingEndTime = GameManager.Instance.ElapsedTime;
         SetState(RecorderState.Recording);
-        RewindOnDemandStateChanged(false);
     }
 
     /// <summary>
@@ -130,16 +127,24 @@ public class GameStateRecorder : MonoBehaviour
 
     void HandleGameStopped()
     {
-        if (State == RecorderState.Rewinding)
-        {
-            Time.timeScale = 1f;
-        }
         SetState(RecorderState.Idle);
     }
 
+    /// <summary>
+    /// A rewind holds the game's time still while it lasts.
+    /// </summary>
     void SetState(RecorderState state)
     {
+        bool rewindChanged = (State == RecorderState.Rewinding) != (state == RecorderState.Rewinding);
         State = state;
+        if (rewindChanged)
+        {
+            Time.timeScale = state == RecorderState.Rewinding ? 0f : 1f;
+        }
         StateChanged(state);
+        if (rewindChanged)
+        {
+            RewindOnDemandStateChanged(state == RecorderState.Rewinding);
+        }
     }
 }

@@ -79,7 +79,7 @@ public class MenuManager : MonoBehaviour
         }
     }
 
-    private MenuWindow GetMenu(string menuName)
+    public MenuWindow GetMenu(string menuName)
     {
         return GetComponentsInChildren<MenuWindow>(true).FirstOrDefault(x => x.name == menuName);
     }
@@ -90,5 +90,13 @@ public class MenuManager : MonoBehaviour
     public MenuWindow CurrentPopupMenu
     {
         get { return openedMenus.LastOrDefault(x => x.isPopup); }
+    }
+
+    public void CloseMenu(MenuWindow menu, bool animated)
+    {
+        if (menu != null)
+        {
+            CloseMenu(menu.name, animated);
+        }
     }
 }
