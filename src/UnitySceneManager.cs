@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -16,14 +17,21 @@ public static class UnitySceneManager
     {
         IsLoading = true;
         Application.LoadLevel(sceneName);
-        IsLoading = false;
-        LoadSceneFinished(sceneName);
+        CoroutineHost.HostCoroutine(FinishLoading(sceneName));
     }
 
     /// <summary>
-    /// Raised with the scene's name once it has loaded.
+    /// Raised with the scene's name once it has loaded: on the frame after LoadUnityScene, when the
+    /// scene's objects are there.
     /// </summary>
     public static event System.Action<string> LoadSceneFinished = delegate { };
 
     public static bool IsLoading { get; private set; }
+
+    private static IEnumerator FinishLoading(string sceneName)
+    {
+        yield return null;
+        IsLoading = false;
+        LoadSceneFinished(sceneName);
+    }
 }

@@ -113,8 +113,10 @@ public class StoreRewardTests : IDisposable
 
         PluginManager.Parameters["SALE_POPUP"] = "on";
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
+        Engine.Frame();
         Assert.Null(menus.CurrentPopupMenu);
         UnitySceneManager.LoadUnityScene("menu");
+        Engine.Frame();
         Assert.Equal("SalePopup", menus.CurrentPopupMenu.name);
 
         var close = GarageTests.NewButton<SalePopupSendDataCommand>("Close");
@@ -128,10 +130,12 @@ public class StoreRewardTests : IDisposable
 
         menus.GoBack(false);
         UnitySceneManager.LoadUnityScene("menu");
+        Engine.Frame();
         Assert.Null(menus.CurrentPopupMenu);
         typeof(ShowSalePopup).GetField("attemptShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         Billing.DeliverPurchase(IAPItemID.iap_level_Kids.ToString());
         UnitySceneManager.LoadUnityScene("menu");
+        Engine.Frame();
         Assert.Null(menus.CurrentPopupMenu);
         Assert.Empty(Engine.Exceptions);
     }
