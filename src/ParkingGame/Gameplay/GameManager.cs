@@ -248,5 +248,11 @@ namespace ParkingGame.Gameplay
             var levelSettings = GameSettings.Instance.levelSettings;
             LevelScoreDataManager.Instance.SaveLevelScore(levelSettings.GameMode, levelSettings.GameDifficulty, levelSettings.VehicleType, levelSettings.LevelName, Score);
         }
+
+        /// <summary>
+        /// Seconds added to the elapsed time as penalties when runs are compared; nothing in the
+        /// game gives a penalty, so it stays 0.
+        /// </summary>
+        public float PenaltyTime { get; private set; }
     }
 }
