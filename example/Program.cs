@@ -25,17 +25,20 @@ static class Program
         RegisterPrefab("Props/TrafficCone", 0, typeof(LevelElement));
 
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
+        GameSettings.Instance.levelSettings.LevelName = "level01";
+        GameSettings.Instance.levelSettings.GameMode = GameMode.Parking;
+        GameSettings.Instance.levelSettings.VehicleType = VehicleType.Car0;
+        GameSettings.Instance.levelSettings.GameDifficulty = GameDifficulty.Normal;
+        // The application's start, whose first frame starts the stats tracking.
+        new GameObject("Menus", typeof(MenuManager), typeof(ApplicationInitialization));
+        Engine.Frame();
         var managers = new GameObject("GameManager");
+        managers.AddComponent<GameStateRecorder>();
         managers.AddComponent<EndGameAnimation>();
         managers.AddComponent<CrashHandling>();
         managers.AddComponent<WaypointManager>();
         managers.AddComponent<PlayerInput>();
         game = managers.AddComponent<GameManager>();
-
-        GameSettings.Instance.levelSettings.LevelName = "level01";
-        GameSettings.Instance.levelSettings.GameMode = GameMode.Parking;
-        GameSettings.Instance.levelSettings.VehicleType = VehicleType.Car0;
-        GameSettings.Instance.levelSettings.GameDifficulty = GameDifficulty.Normal;
 
         game.LevelLoaded += () => Console.WriteLine("Level loaded: " + game.CurrentLevelSettings.LevelName + ", "
             + LevelElementManager.Instance.Elements.Count() + " elements");
@@ -57,6 +60,10 @@ static class Program
             Step();
         }
         Console.WriteLine("Result: " + game.GameResult + ", elapsed time " + game.ElapsedTime.ToString("0.00") + " s");
+        foreach (var logged in PluginManager.LoggedEvents)
+        {
+            Console.WriteLine("Analytics event: " + logged.Key + (logged.Value == null ? "" : " " + string.Join(", ", logged.Value)));
+        }
     }
 
     /// <summary>

@@ -15,6 +15,11 @@ public class ApplicationInitialization : MonoBehaviour
 
     void Start()
     {
+        // Start runs once the first scene's managers have woken, which the stats tracking needs.
+        if (!IsInitialized)
+        {
+            PluginAgents.StatsTrackingController.Instance.Init();
+        }
         IsInitialized = true;
         if (InitializedEvent != null)
         {

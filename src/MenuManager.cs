@@ -83,4 +83,25 @@ public class MenuManager : MonoBehaviour
     {
         return GetComponentsInChildren<MenuWindow>(true).FirstOrDefault(x => x.name == menuName);
     }
+
+    /// <summary>
+    /// The popup menu on top of the opened menus, null when none is open.
+    /// </summary>
+    public MenuWindow CurrentPopupMenu
+    {
+        get { return openedMenus.LastOrDefault(x => x.isPopup); }
+    }
+
+    /// <summary>
+    /// The opened menus, the first opened first and the current one last.
+    /// </summary>
+    public List<MenuWindow> WindowsCycle
+    {
+        get { return openedMenus; }
+    }
+
+    public int WindowsInCycle
+    {
+        get { return openedMenus.Count; }
+    }
 }

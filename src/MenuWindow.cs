@@ -5,4 +5,23 @@ using UnityEngine;
 /// </summary>
 public class MenuWindow : MonoBehaviour
 {
+    /// <summary>
+    /// A popup opens over the menus under it.
+    /// </summary>
+    public bool isPopup;
+
+    public enum MenuState
+    {
+        Closed,
+        Opening,
+        Open
+    }
+
+    /// <summary>
+    /// Menus open and close at once, so a window is Open while it shows and Closed otherwise.
+    /// </summary>
+    public MenuState CurrentMenuState
+    {
+        get { return gameObject.activeSelf ? MenuState.Open : MenuState.Closed; }
+    }
 }

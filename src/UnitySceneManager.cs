@@ -14,6 +14,19 @@ public static class UnitySceneManager
 
     public static void LoadUnityScene(string sceneName)
     {
+        LoadSceneStarted(sceneName);
         Application.LoadLevel(sceneName);
+    }
+
+    public static readonly string MenuSceneName = "menu";
+
+    /// <summary>
+    /// Raised with the scene's name before a scene is loaded, while the scene being left still runs.
+    /// </summary>
+    public static event System.Action<string> LoadSceneStarted = delegate { };
+
+    public static string CurrentSceneName
+    {
+        get { return Application.loadedLevelName; }
     }
 }

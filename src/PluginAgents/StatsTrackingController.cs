@@ -166,7 +166,7 @@ namespace PluginAgents
                         new Dictionary<string, string>
                     {
                         { "LevelIndex", (GameManager.Instance.LevelIndex + 1).ToString() },
-                        { "TriesCount", currentLevelData.restartCounter.ToString()}
+                        { "triesCount", currentLevelData.restartCounter.ToString()}
                     });
 
                     LogLevelFailProgress();
@@ -486,14 +486,17 @@ namespace PluginAgents
                 if (GameSettings.Instance.levelSettings.LevelName != currentLevelData.levelName
                     || GameSettings.Instance.levelSettings.GameMode != currentLevelData.gameMode)
                 {
-                    LogEvent(ActivityEvent.TRIES_SKIPPED_LEVEL,
-                        new Dictionary<string, string>
-                        {
-                            { "LevelIndex", (GameManager.Instance.LevelIndex + 1).ToString() },
-                            { "triesCount", (currentLevelData.restartCounter + 1).ToString() }
-                        });
+                    if (!currentLevelData.wasFinished)
+                    {
+                        LogEvent(ActivityEvent.TRIES_SKIPPED_LEVEL,
+                            new Dictionary<string, string>
+                            {
+                                { "LevelIndex", (GameManager.Instance.LevelIndex + 1).ToString() },
+                                { "triesCount", currentLevelData.restartCounter.ToString() }
+                            });
 
-                    LogLevelFailProgress();
+                        LogLevelFailProgress();
+                    }
                 }
                 else
                 {

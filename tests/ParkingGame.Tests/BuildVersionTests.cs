@@ -26,6 +26,7 @@ public class BuildVersionTests : IDisposable
             File.Delete(file);
         }
         PluginManager.Parameters.Clear();
+        StatsTracking.Stop();
     }
 
     private static GameObject StartBuildVersion()
@@ -37,7 +38,7 @@ public class BuildVersionTests : IDisposable
 
     private static void InitializeApplication()
     {
-        new GameObject("Init").AddComponent<ApplicationInitialization>();
+        new GameObject("Init", typeof(MenuManager)).AddComponent<ApplicationInitialization>();
         Engine.Frame();
     }
 

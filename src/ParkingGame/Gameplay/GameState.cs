@@ -8,6 +8,7 @@ namespace ParkingGame.Gameplay
         WaitingForPlayer,
         Playing,
         EndGameAnimation,
-        EndGameScreen
+        EndGameScreen,
+        CheckingContinue
     }
 }

@@ -70,5 +70,10 @@ namespace ParkingGame.Scoring
         {
             return "Scores/" + gameMode + "/" + gameDifficulty + "/" + vehicleType;
         }
+
+        /// <summary>
+        /// Raised with the mode, difficulty, vehicle and index of a level unlocked ahead of its turn.
+        /// </summary>
+        public event System.Action<GameMode, GameDifficulty, VehicleType, int> LevelUnlocked = delegate { };
     }
 }

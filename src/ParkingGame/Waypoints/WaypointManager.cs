@@ -43,5 +43,18 @@ namespace ParkingGame.Waypoints
             waypoint.Visited = waypoint == Waypoints.First(x => !x.Visited);
             WaypointVisited(waypoint, waypoint.Visited);
         }
+
+        public int Count
+        {
+            get { return Waypoints.Count(); }
+        }
+
+        /// <summary>
+        /// The index of the next waypoint to visit: the number visited so far, since they are visited in order.
+        /// </summary>
+        public int ActiveWaypointIndex
+        {
+            get { return Waypoints.Count(x => x.Visited); }
+        }
     }
 }

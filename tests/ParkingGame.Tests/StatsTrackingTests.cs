@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using IAP;
+using ParkingGame;
+using ParkingGame.Gameplay;
+using ParkingGame.Levels;
+using ParkingGame.Scoring;
+using ParkingGame.Waypoints;
+using PluginAgents;
+using Settings;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Ends the stats tracking that an application start began: its handlers leave the events that outlive a scene, and the
+/// next start makes a new tracker.
+/// </summary>
+public static class StatsTracking
+{
+    public static void Stop()
+    {
+        foreach (object source in new object[] { typeof(GameManager), typeof(UnitySceneManager), typeof(SocialAgent), typeof(AdManager),
+            typeof(VideoAdRequest), GameSettings.Instance.levelSettings, StoreManager.Instance, LevelScoreDataManager.Instance })
+        {
+            object owner = source is Type ? null : source;
+            BindingFlags flags = BindingFlags.NonPublic | (owner == null ? BindingFlags.Static : BindingFlags.Instance);
+            foreach (FieldInfo field in (source as Type ?? source.GetType()).GetFields(flags))
+            {
+                if (field.GetValue(owner) is Delegate handlers)
+                {
+                    field.SetValue(owner, Delegate.Combine(handlers.GetInvocationList().Where(x => !(x.Target is StatsTrackingController)).ToArray()));
+                }
+            }
+        }
+        typeof(StatsTrackingController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(ApplicationInitialization).GetProperty("IsInitialized").SetValue(null, false);
+    }
+}
+
+public class StatsTrackingTests : IDisposable
+{
+    private static readonly Dictionary<string, string> Level01Data = new Dictionary<string, string>
+    {
+        { "GameMode", "Parking" }, { "GameDifficulty", "Normal" }, { "Vehicle", "Car0" }, { "Level", "1" }, { "GameMode_Level", "Parking_level01" }
+    };
+
+    public StatsTrackingTests()
+    {
+        StatsTracking.Stop();
+        GameScene.Reset();
+        PluginManager.LoggedEvents.Clear();
+        VideoAdRequest.Available = false;
+        VideoAdRequest.Outcome = VideoAdRequest.VideoAdOutcome.Completed;
+    }
+
+    public void Dispose()
+    {
+        StatsTracking.Stop();
+        GameScene.Reset();
+    }
+
+    /// <summary>
+    /// The first scene, the menu scene, with level01 selected: the menus, kept across scenes like the loading menu they
+    /// hold, with the unlock offer, and the application initialization, whose first frame starts the stats tracking;
+    /// then the main menu opens.
+    /// </summary>
+    private static void StartApplication()
+    {
+        GameLevelSettings level = GameSettings.Instance.levelSettings;
+        level.LevelName = "level01";
+        level.GameMode = GameMode.Parking;
+        level.VehicleType = VehicleType.Car0;
+        level.GameDifficulty = GameDifficulty.Normal;
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
+        var menus = new GameObject("Menus");
+        foreach (string menu in new[] { "MainMenu", "Levels", "EndGameMenu", "Settings", "Shop", "GameMode", "UnlockLevel", "BackgroundMenu", "Loading" })
+        {
+            var window = new GameObject(menu, typeof(MenuWindow));
+            window.SetActive(false);
+            window.transform.SetParent(menus.transform, false);
+        }
+        menus.AddComponent<MenuManager>();
+        menus.AddComponent<UnlockLevel>();
+        menus.AddComponent<ApplicationInitialization>();
+        UnityEngine.Object.DontDestroyOnLoad(menus);
+        Engine.Frame();
+        MenuManager.Instance.OpenMenu("MainMenu", false);
+    }
+
+    /// <summary>
+    /// Closes the menus and loads the game scene, whose managers (the recorder among them) load and start the selected
+    /// level on the first frame.
+    /// </summary>
+    private static GameManager PlayLevel()
+    {
+        while (MenuManager.Instance.CurrentMenu != null)
+        {
+            MenuManager.Instance.GoBack(false);
+        }
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
+        GameScene.RegisterPrefab("Vehicles/Car0/Normal/Car", GameScene.VehicleLayer, typeof(LevelElement), typeof(Vehicle));
+        GameScene.RegisterPrefab("Gameplay/Waypoint", 0, typeof(Waypoint));
+        GameScene.RegisterPrefab("Gameplay/ParkingZone", 0, typeof(EnterZoneFinish));
+        GameScene.RegisterPrefab("Props/TrafficCone", 0, typeof(LevelElement));
+        var game = new GameObject("GameManager", typeof(GameStateRecorder), typeof(EndGameAnimation), typeof(CrashHandling),
+            typeof(WaypointManager), typeof(PlayerInput), typeof(MessageDisplayManager), typeof(GameManager)).GetComponent<GameManager>();
+        Engine.Frame();
+        return game;
+    }
+
+    /// <summary>
+    /// The vehicle reaches an end zone: the crash handling loses the round and the end animation plays.
+    /// </summary>
+    private static void Crash()
+    {
+        GameScene.Enter(new GameObject("EndZone", typeof(BoxCollider), typeof(EndGameTrigger)).transform);
+        Engine.Run(5f);
+    }
+
+    private static string[] Logged()
+    {
+        return PluginManager.LoggedEvents.Select(x => x.Key).ToArray();
+    }
+
+    private static Dictionary<string, string> Parameters(string eventName)
+    {
+        return PluginManager.LoggedEvents.Last(x => x.Key == eventName).Value;
+    }
+
+    /// <summary>
+    /// The plug-in hub's or the store's side, which no code of the game starts: raises their event as they would.
+    /// </summary>
+    private static void Raise(Type type, object owner, string eventName, params object[] args)
+    {
+        var handlers = (Delegate)type.GetField(eventName, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(owner);
+        handlers.DynamicInvoke(args);
+    }
+
+    [Fact]
+    public void APlayedLevelReportsStartCrashWithItsQuarterRestartAndFinishWithTheLevelsParameters()
+    {
+        StartApplication();
+        GameManager game = PlayLevel();
+        GameScene.Enter(GameScene.Elements<Waypoint>()[0]);
+        Crash();
+        MenuManager.Instance.OpenMenu("EndGameMenu", false);
+        game.RestartLevel();
+        GameScene.DriveToFinish();
+        Engine.Run(3f);
+        LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName);
+
+        Assert.Equal(new[] { "STARTED", "CRASHED", "FAILED_IN_SECOND_QUARTER_LEVEL", "RESTARTED", "END_SCREEN_RETRY_LEVEL", "STARTED",
+            "FINISHED", "TRIES_FINISHED_LEVEL", "REWINDS_USED_LEVEL", "BACK_TO_MAIN_MENU_SUCCESS_LEVEL" }, Logged());
+        Assert.All(new[] { "STARTED", "CRASHED", "RESTARTED", "FINISHED" }, x => Assert.Equal(Level01Data, Parameters(x)));
+        Assert.Equal("1", Parameters("FAILED_IN_SECOND_QUARTER_LEVEL")["LevelIndex"]);
+        Assert.Equal("1", Parameters("BACK_TO_MAIN_MENU_SUCCESS_LEVEL")["LevelNumber"]);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TriesAndRewindsAreReportedOnTheFirstWinAndALevelLeftUnwonAsSkipped()
+    {
+        string level01 = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Levels", "Parking", "level01.json"));
+        Engine.RegisterAsset("Levels/Parking/level02", new TextAsset(level01) { name = "level02" });
+        StartApplication();
+        GameManager game = PlayLevel();
+        game.RestartLevel();
+        game.RestartLevel();
+        Engine.Frame();
+        GameStateRecorder.Instance.StartRewind();
+        GameStateRecorder.Instance.StopRewind();
+        GameScene.DriveToFinish();
+        Engine.Run(3f);
+        game.RestartLevel();
+        GameScene.DriveToFinish();
+        Engine.Run(3f);
+
+        Assert.Equal(new Dictionary<string, string> { { "LevelIndex", "1" }, { "triesCount", "2" } }, Parameters("TRIES_FINISHED_LEVEL"));
+        Assert.Equal(new Dictionary<string, string> { { "LevelIndex", "1" }, { "rewindCount", "1" } }, Parameters("REWINDS_USED_LEVEL"));
+        Assert.Single(Logged(), x => x == "TRIES_FINISHED_LEVEL");
+
+        PluginManager.LoggedEvents.Clear();
+        GameSettings.Instance.levelSettings.LevelName = "level02";
+        LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+        Assert.DoesNotContain("TRIES_SKIPPED_LEVEL", Logged());
+
+        foreach (Waypoint waypoint in GameScene.Elements<Waypoint>())
+        {
+            GameScene.Enter(waypoint);
+        }
+        Crash();
+        PluginManager.LoggedEvents.Clear();
+        LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName);
+
+        Assert.Equal(new[] { "BACK_TO_MAIN_MENU_FAIL_LEVEL", "TRIES_SKIPPED_LEVEL", "FAILED_IN_FOURTH_QUARTER_LEVEL" }, Logged());
+        Assert.Equal("2", Parameters("BACK_TO_MAIN_MENU_FAIL_LEVEL")["LevelNumber"]);
+        Assert.Equal(new Dictionary<string, string> { { "LevelIndex", "2" }, { "triesCount", "0" } }, Parameters("TRIES_SKIPPED_LEVEL"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void MenuShareRateMoreGamesAndPlayButtonsAreReportedForTheScreenTheyWereUsedOn()
+    {
+        StartApplication();
+        GameSettings.Instance.levelSettings.GameMode = GameMode.Parking;
+        GameSettings.Instance.levelSettings.GameMode = GameMode.Parking;
+        MenuManager.Instance.OpenMenu("Settings", false);
+        GameSettings.Instance.levelSettings.GameMode = GameMode.Parking;
+        SocialAgent.OpenSharePanel();
+        SocialAgent.OpenRateThisApp();
+        MenuManager.Instance.OpenMenu("Shop", false);
+        Raise(typeof(AdManager), null, "MoreGamesOpen");
+        MenuManager.Instance.OpenMenu("Levels", false);
+        UnlockLevel.Instance.LevelID = 3;
+        MenuManager.Instance.OpenMenu("UnlockLevel", false);
+
+        Assert.Equal(new[] { "PLAY_BUTTON_PARKING", "PLAY_BUTTON_FIRST_LAUNCH_PARKING", "PLAY_BUTTON_PARKING", "MAIN_MENU_OPTIONS",
+            "MAIN_MENU_SHARE", "MAIN_MENU_RATE_ME", "MAIN_MENU_STORE", "MORE_GAMES", "UNLOCK_FOR_FREE_LEVEL" }, Logged());
+        Assert.Equal("Shop", Parameters("MORE_GAMES")["menu"]);
+        Assert.Equal("3", Parameters("UNLOCK_FOR_FREE_LEVEL")["LevelID"]);
+
+        GameManager game = PlayLevel();
+        GameScene.DriveToFinish();
+        Engine.Run(3f);
+        PluginManager.LoggedEvents.Clear();
+        MenuManager.Instance.OpenMenu("EndGameMenu", false);
+        SocialAgent.OpenSharePanel();
+        SocialAgent.OpenRateThisApp();
+        Raise(typeof(AdManager), null, "MoreGamesOpen");
+        MenuManager.Instance.OpenMenu("UnlockLevel", false);
+        MenuManager.Instance.GoBack(false);
+        MenuManager.Instance.OpenMenu("Shop", false);
+        MenuManager.Instance.OpenMenu("GameMode", false);
+        GameSettings.Instance.levelSettings.GameMode = GameMode.Parking;
+
+        Assert.Equal(new[] { "END_SCREEN_SHARE_LEVEL", "END_SCREEN_RATE_ME_LEVEL", "MORE_GAMES", "END_SCREEN_MORE_GAMES_LEVEL",
+            "END_SCREEN_NEXT_LEVEL", "END_SCREEN_STORE_LEVEL", "RESTART_GAME_MODE_OPENED" }, Logged());
+        Assert.All(new[] { "END_SCREEN_SHARE_LEVEL", "END_SCREEN_RATE_ME_LEVEL", "END_SCREEN_MORE_GAMES_LEVEL", "END_SCREEN_STORE_LEVEL" },
+            x => Assert.Equal("1", Parameters(x)["LevelIndex"]));
+        Assert.Equal("EndGameMenu", Parameters("MORE_GAMES")["menu"]);
+        Assert.Equal(Level01Data, Parameters("RESTART_GAME_MODE_OPENED"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void VideoAdsAndPurchasesAreReportedWithTheMenuTheyCameFrom()
+    {
+        StartApplication();
+        VideoAdRequest.ShowVideoAd(VideoAdRequest.VideoAdVariant.CURRENCY_REWARD_DOUBLE);
+        MenuManager.Instance.OpenMenu("Shop", false);
+        Raise(typeof(StoreManager), StoreManager.Instance, "InAppPurchuaseStarted", "iap_level_Kids");
+        Raise(typeof(StoreManager), StoreManager.Instance, "InAppPurchuaseStoreKitStarted", "iap_level_Kids");
+        Billing.DeliverPurchase("iap_level_Kids");
+
+        Assert.Equal(new[] { "VIDEO_AD_REQUESTED_CURRENCY_REWARD_DOUBLE", "VIDEO_AD_FAIL_CURRENCY_REWARD_DOUBLE", "MAIN_MENU_STORE",
+            "STORE_POPUP_OPENED_iap_level_Kids",
+            "PURCHASE_STARTED_iap_level_Kids", "PURCHASE_FINISHED_iap_level_Kids" }, Logged());
+        Assert.Equal("menu_MainMenu", Parameters("VIDEO_AD_FAIL_CURRENCY_REWARD_DOUBLE")["MenuWindow"]);
+        Assert.All(PluginManager.LoggedEvents.Skip(3), x => Assert.Equal("menu_Shop", x.Value["MenuWindow"]));
+
+        PlayLevel();
+        PluginManager.LoggedEvents.Clear();
+        VideoAdRequest.Available = true;
+        VideoAdRequest.ShowVideoAd(VideoAdRequest.VideoAdVariant.CRASH);
+        MenuManager.Instance.OpenMenu("EndGameMenu", false);
+        VideoAdRequest.Outcome = VideoAdRequest.VideoAdOutcome.Canceled;
+        VideoAdRequest.ShowVideoAd(VideoAdRequest.VideoAdVariant.CURRENCY_REWARD_DOUBLE);
+
+        Assert.Equal(new[] { "VIDEO_AD_REQUESTED_CRASH", "VIDEO_AD_CONTINUE", "VIDEO_AD_SUCCESS_CRASH",
+            "VIDEO_AD_REQUESTED_CURRENCY_REWARD_DOUBLE", "VIDEO_AD_CANCEL_CURRENCY_REWARD_DOUBLE" }, Logged());
+        Assert.Equal("game_NONE", Parameters("VIDEO_AD_SUCCESS_CRASH")["MenuWindow"]);
+        Assert.Equal(Level01Data, Parameters("VIDEO_AD_CONTINUE"));
+        Assert.Equal("game_EndGameMenu", Parameters("VIDEO_AD_CANCEL_CURRENCY_REWARD_DOUBLE")["MenuWindow"]);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
