@@ -6,7 +6,7 @@ using UnityEngine;
 public class MenuWindow : MonoBehaviour
 {
     /// <summary>
-    /// A popup opens over the menus under it.
+    /// Marks a popup; MenuManager.CurrentPopupMenu is the open popup on top.
     /// </summary>
     public bool isPopup;
 
