@@ -28,6 +28,7 @@ public class CameraTests : IDisposable
     {
         PluginManager.Parameters.Clear();
         Application.internetReachability = NetworkReachability.NotReachable;
+        StatsTracking.Stop();
         GameScene.Reset();
     }
 
@@ -230,7 +231,7 @@ public class CameraTests : IDisposable
     [Fact]
     public void TheHideGuiButtonTurnsTheGuiCameraOffUntilThePauseMenuOpensAndShowsOnlyWhereTheRemoteFlagAndNetworkAllow()
     {
-        new GameObject("Init").AddComponent<ApplicationInitialization>();
+        new GameObject("Init", typeof(MenuManager)).AddComponent<ApplicationInitialization>();
         Engine.Frame();
         var gui = new GameObject("Gui", typeof(Camera)).AddComponent<DragObserver>();
         gui.Cam = gui.GetComponent<Camera>();

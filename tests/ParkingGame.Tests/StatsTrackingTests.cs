@@ -15,8 +15,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Ends the stats tracking that an application start began: its handlers leave the events that outlive a scene, and the
-/// next start makes a new tracker.
+/// Ends the stats tracking that an application start began (tests that start the application call it when done): its
+/// handlers leave the events that outlive a scene, and the next start makes a new tracker.
 /// </summary>
 public static class StatsTracking
 {
@@ -36,7 +36,6 @@ public static class StatsTracking
             }
         }
         typeof(StatsTrackingController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(ApplicationInitialization).GetProperty("IsInitialized").SetValue(null, false);
     }
 }
 
@@ -51,6 +50,7 @@ public class StatsTrackingTests : IDisposable
     {
         StatsTracking.Stop();
         GameScene.Reset();
+        typeof(ApplicationInitialization).GetProperty("IsInitialized").SetValue(null, false);
         PluginManager.LoggedEvents.Clear();
         VideoAdRequest.Available = false;
         VideoAdRequest.Outcome = VideoAdRequest.VideoAdOutcome.Completed;
@@ -131,12 +131,12 @@ public class StatsTrackingTests : IDisposable
     }
 
     /// <summary>
-    /// The plug-in hub's or the store's side, which no code of the game starts: raises their event as they would.
+    /// A purchase's start in the store, which no code of the game begins: raises the store's event as it would.
     /// </summary>
-    private static void Raise(Type type, object owner, string eventName, params object[] args)
+    private static void RaiseStoreEvent(string eventName, string productID)
     {
-        var handlers = (Delegate)type.GetField(eventName, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(owner);
-        handlers.DynamicInvoke(args);
+        var handlers = (Action<string>)typeof(StoreManager).GetField(eventName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(StoreManager.Instance);
+        handlers(productID);
     }
 
     [Fact]
@@ -212,7 +212,7 @@ public class StatsTrackingTests : IDisposable
         SocialAgent.OpenSharePanel();
         SocialAgent.OpenRateThisApp();
         MenuManager.Instance.OpenMenu("Shop", false);
-        Raise(typeof(AdManager), null, "MoreGamesOpen");
+        AdManager.OpenMoreGames();
         MenuManager.Instance.OpenMenu("Levels", false);
         UnlockLevel.Instance.LevelID = 3;
         MenuManager.Instance.OpenMenu("UnlockLevel", false);
@@ -229,7 +229,7 @@ public class StatsTrackingTests : IDisposable
         MenuManager.Instance.OpenMenu("EndGameMenu", false);
         SocialAgent.OpenSharePanel();
         SocialAgent.OpenRateThisApp();
-        Raise(typeof(AdManager), null, "MoreGamesOpen");
+        AdManager.OpenMoreGames();
         MenuManager.Instance.OpenMenu("UnlockLevel", false);
         MenuManager.Instance.GoBack(false);
         MenuManager.Instance.OpenMenu("Shop", false);
@@ -251,8 +251,8 @@ public class StatsTrackingTests : IDisposable
         StartApplication();
         VideoAdRequest.ShowVideoAd(VideoAdRequest.VideoAdVariant.CURRENCY_REWARD_DOUBLE);
         MenuManager.Instance.OpenMenu("Shop", false);
-        Raise(typeof(StoreManager), StoreManager.Instance, "InAppPurchuaseStarted", "iap_level_Kids");
-        Raise(typeof(StoreManager), StoreManager.Instance, "InAppPurchuaseStoreKitStarted", "iap_level_Kids");
+        RaiseStoreEvent("InAppPurchuaseStarted", "iap_level_Kids");
+        RaiseStoreEvent("InAppPurchuaseStoreKitStarted", "iap_level_Kids");
         Billing.DeliverPurchase("iap_level_Kids");
 
         Assert.Equal(new[] { "VIDEO_AD_REQUESTED_CURRENCY_REWARD_DOUBLE", "VIDEO_AD_FAIL_CURRENCY_REWARD_DOUBLE", "MAIN_MENU_STORE",
