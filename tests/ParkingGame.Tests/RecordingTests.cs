@@ -16,6 +16,7 @@ public class RecordingTests : IDisposable
 
     public void Dispose()
     {
+        StatsTracking.Stop();
         GameScene.Reset();
         typeof(ApplicationInitialization).GetProperty("IsInitialized").SetValue(null, false);
         Application.internetReachability = NetworkReachability.NotReachable;
