@@ -99,4 +99,17 @@ public class MenuManager : MonoBehaviour
             CloseMenu(menu.name, animated);
         }
     }
+
+    /// <summary>
+    /// The opened menus, the first opened first and the current one last.
+    /// </summary>
+    public List<MenuWindow> WindowsCycle
+    {
+        get { return openedMenus; }
+    }
+
+    public int WindowsInCycle
+    {
+        get { return openedMenus.Count; }
+    }
 }

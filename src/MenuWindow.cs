@@ -9,4 +9,19 @@ public class MenuWindow : MonoBehaviour
     /// Marks a popup; MenuManager.CurrentPopupMenu is the open popup on top.
     /// </summary>
     public bool isPopup;
+
+    public enum MenuState
+    {
+        Closed,
+        Opening,
+        Open
+    }
+
+    /// <summary>
+    /// Menus open and close at once, so a window is Open while it shows and Closed otherwise.
+    /// </summary>
+    public MenuState CurrentMenuState
+    {
+        get { return gameObject.activeSelf ? MenuState.Open : MenuState.Closed; }
+    }
 }

@@ -15,6 +15,7 @@ public static class UnitySceneManager
 
     public static void LoadUnityScene(string sceneName)
     {
+        LoadSceneStarted(sceneName);
         IsLoading = true;
         Application.LoadLevel(sceneName);
         CoroutineHost.HostCoroutine(FinishLoading(sceneName));
@@ -33,5 +34,17 @@ public static class UnitySceneManager
         yield return null;
         IsLoading = false;
         LoadSceneFinished(sceneName);
+    }
+
+    public static readonly string MenuSceneName = "menu";
+
+    /// <summary>
+    /// Raised with the scene's name before a scene is loaded, while the scene being left still runs.
+    /// </summary>
+    public static event System.Action<string> LoadSceneStarted = delegate { };
+
+    public static string CurrentSceneName
+    {
+        get { return Application.loadedLevelName; }
     }
 }

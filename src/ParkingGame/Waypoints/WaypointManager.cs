@@ -47,5 +47,18 @@ namespace ParkingGame.Waypoints
             }
             WaypointVisited(waypoint, waypoint.Visited);
         }
+
+        public int Count
+        {
+            get { return Waypoints.Count(); }
+        }
+
+        /// <summary>
+        /// The index of the next waypoint to visit: the number visited so far, since they are visited in order.
+        /// </summary>
+        public int ActiveWaypointIndex
+        {
+            get { return Waypoints.Count(x => x.Visited); }
+        }
     }
 }
