@@ -12,22 +12,12 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         /// <summary>A folder the host may set; by default one under the system's temporary folder.</summary>
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "ParkingGame", "persistent");
 
         public static string streamingAssetsPath
         {
             get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
-        }
-
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory; }
         }
 
         public static int targetFrameRate { get; set; } = -1;

@@ -43,17 +43,8 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
     }
 }

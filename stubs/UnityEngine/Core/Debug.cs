@@ -5,16 +5,9 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild { get; set; }
-
         public static void Log(object message)
         {
             Console.WriteLine(message);
-        }
-
-        public static void Log(object message, Object context)
-        {
-            Log(message);
         }
 
         public static void LogWarning(object message)
@@ -22,19 +15,9 @@ namespace UnityEngine
             Console.WriteLine("Warning: " + message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void LogException(Exception exception)

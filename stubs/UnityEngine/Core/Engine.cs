@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop. Not Unity API: the host (example or test) drives it with Engine.Frame
-// and registers prefabs with Engine.RegisterPrefab, since engine scenes and prefabs are not written.
+// and registers prefabs with Engine.RegisterAsset, since engine scenes and prefabs are not written.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +25,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string methodName;
             public float dueTime;
-            public float repeatRate;
         }
 
         /// <summary>Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame.</summary>
@@ -46,7 +45,6 @@ namespace UnityEngine
                 }
             }
             ForEachRunning("FixedUpdate");
-            ResumeCoroutines(YieldPhase.FixedUpdate);
             ForEachRunning("Update");
             RunInvokes();
             ResumeCoroutines(YieldPhase.Update);
@@ -54,21 +52,12 @@ namespace UnityEngine
             ForEachRunning("OnGUI");
             GUI.click = null;
             ResumeCoroutines(YieldPhase.EndOfFrame);
-            Input.pressed.Clear();
             Input.released.Clear();
-        }
-
-        /// <summary>A key goes down; Input.GetKeyDown sees it until the end of the next frame.</summary>
-        public static void PressKey(KeyCode key)
-        {
-            Input.held.Add(key);
-            Input.pressed.Add(key);
         }
 
         /// <summary>A key goes up; Input.GetKeyUp sees it until the end of the next frame.</summary>
         public static void ReleaseKey(KeyCode key)
         {
-            Input.held.Remove(key);
             Input.released.Add(key);
         }
 
@@ -123,7 +112,6 @@ namespace UnityEngine
             Exceptions.Clear();
             Resources.Clear();
             PlayerPrefs.DeleteAll();
-            Input.held.Clear();
             GUI.click = null;
             Time.Reset();
         }
@@ -147,7 +135,7 @@ namespace UnityEngine
             {
                 behaviours.Remove(b);
                 StopCoroutines(b, null);
-                CancelInvokes(b, null);
+                CancelInvokes(b);
             }
         }
 
@@ -285,7 +273,6 @@ namespace UnityEngine
 
         private enum YieldPhase
         {
-            FixedUpdate,
             Update,
             EndOfFrame
         }
@@ -308,10 +295,6 @@ namespace UnityEngine
             {
                 return phase == YieldPhase.EndOfFrame;
             }
-            if (wait is WaitForFixedUpdate)
-            {
-                return phase == YieldPhase.FixedUpdate && c.yieldFrame < Time.frameCount;
-            }
             if (phase != YieldPhase.Update || c.yieldFrame >= Time.frameCount)
             {
                 return false;
@@ -333,19 +316,14 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleInvoke(MonoBehaviour owner, string methodName, float time, float repeatRate)
+        internal static void ScheduleInvoke(MonoBehaviour owner, string methodName, float time)
         {
-            invokes.Add(new PendingInvoke { owner = owner, methodName = methodName, dueTime = Time.time + time, repeatRate = repeatRate });
+            invokes.Add(new PendingInvoke { owner = owner, methodName = methodName, dueTime = Time.time + time });
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string methodName)
+        internal static void CancelInvokes(MonoBehaviour owner)
         {
-            invokes.RemoveAll(i => i.owner == (object)owner && (methodName == null || i.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invokes.Any(i => i.owner == (object)owner && i.methodName == methodName);
+            invokes.RemoveAll(i => i.owner == (object)owner);
         }
 
         private static void RunInvokes()
@@ -356,14 +334,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (pending.repeatRate > 0f)
-                {
-                    pending.dueTime += pending.repeatRate;
-                }
-                else
-                {
-                    invokes.Remove(pending);
-                }
+                invokes.Remove(pending);
                 Call(pending.owner, pending.methodName, null);
             }
         }

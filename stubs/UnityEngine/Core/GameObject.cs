@@ -56,8 +56,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public bool isStatic { get; set; }
-
         public bool activeSelf
         {
             get { return activeSelfValue; }
@@ -75,11 +73,6 @@ namespace UnityEngine
                 Transform parent = transform.parent;
                 return parent == null || parent.gameObject.activeInHierarchy;
             }
-        }
-
-        public bool CompareTag(string value)
-        {
-            return tag == value;
         }
 
         public void SetActive(bool value)
@@ -193,12 +186,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type type in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
+                if (GetComponent(required.m_Type0) == null)
                 {
-                    if (type != null && GetComponent(type) == null)
-                    {
-                        AddComponent(type);
-                    }
+                    AddComponent(required.m_Type0);
                 }
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
@@ -270,16 +260,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            var found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                found.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return found.ToArray();
-        }
-
         /// <summary>Calls the named method on every MonoBehaviour of this object, with the value when the method takes one.</summary>
         public void SendMessage(string methodName, object value = null)
         {
@@ -316,21 +296,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveGameObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
         }
     }
 }

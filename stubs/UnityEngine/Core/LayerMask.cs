@@ -15,8 +15,6 @@ namespace UnityEngine
             { "Vehicle", 15 }
         };
 
-        public int value;
-
         public static int NameToLayer(string layerName)
         {
             return layers.TryGetValue(layerName, out int layer) ? layer : -1;

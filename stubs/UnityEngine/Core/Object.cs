@@ -20,11 +20,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -120,11 +115,6 @@ namespace UnityEngine
             return FindObjectsOfType(type).FirstOrDefault();
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
         /// <summary>Objects on active GameObjects, as an array of the requested element type.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -156,35 +146,20 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Clone(original, null, null, null);
+            return Clone(original, null, null);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Clone(original, position, rotation, null);
+            return Clone(original, position, rotation);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, null, null);
+            return (T)Clone(original, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, null, null, parent);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, position, rotation, parent);
-        }
-
-        private static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        private static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (IsNull(original))
             {
@@ -208,10 +183,6 @@ namespace UnityEngine
                 }
             }
             root.name = sourceRoot.name + "(Clone)";
-            if (parent != null)
-            {
-                root.transform.SetParent(parent, false);
-            }
             if (position.HasValue)
             {
                 root.transform.position = position.Value;

@@ -31,11 +31,6 @@ namespace UnityEngine
             return Load(path, typeof(Object));
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return (T)Load(path, typeof(T));
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (registered.TryGetValue(path, out Object asset) && systemTypeInstance.IsInstanceOfType(asset))
@@ -54,11 +49,6 @@ namespace UnityEngine
         public static Object[] LoadAll(string path)
         {
             return LoadAll(path, typeof(Object));
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            return LoadAll(path, typeof(T)).Cast<T>().ToArray();
         }
 
         /// <summary>Every asset in the folder and its subfolders.</summary>
@@ -94,10 +84,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] data;
-
-        public TextAsset() : this(new byte[0])
-        {
-        }
 
         public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
         {

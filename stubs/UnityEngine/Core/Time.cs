@@ -13,11 +13,6 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup { get; private set; }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time; }
-        }
-
         public static int frameCount { get; private set; }
 
         public static float timeScale { get; set; } = 1f;

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         private readonly Task<byte[]> request;
@@ -29,11 +29,6 @@ namespace UnityEngine
         public bool isDone
         {
             get { return request.IsCompleted; }
-        }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
         }
 
         /// <summary>Null while the request runs or when it succeeded.</summary>
@@ -78,10 +73,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public void Dispose()
-        {
-        }
     }
 
     public class WWWForm
@@ -92,11 +83,6 @@ namespace UnityEngine
         public void AddField(string fieldName, string value)
         {
             fields.Add(new KeyValuePair<string, string>(fieldName, value));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
         }
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)

@@ -5,12 +5,7 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Default = 0,
-        Once = 1,
-        Clamp = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
+        Loop = 2
     }
 
     public class AnimationState
@@ -68,16 +63,6 @@ namespace UnityEngine
             return false;
         }
 
-        // Plays the first clip, standing in for the default clip.
-        public bool Play()
-        {
-            if (states.Count == 0)
-            {
-                return false;
-            }
-            return Play(states[0].name);
-        }
-
         public bool Play(string animation)
         {
             AnimationState target = State(animation);
@@ -102,21 +87,6 @@ namespace UnityEngine
         public void CrossFade(string animation, float fadeLength)
         {
             Play(animation);
-        }
-
-        public void CrossFade(string animation)
-        {
-            Play(animation);
-        }
-
-        public void Stop()
-        {
-            foreach (AnimationState state in states)
-            {
-                state.enabled = false;
-                state.weight = 0f;
-                state.time = 0f;
-            }
         }
 
         private AnimationState State(string name)

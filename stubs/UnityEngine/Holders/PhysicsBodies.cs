@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
     }
 
@@ -21,9 +20,6 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public bool isKinematic { get; set; }
         public bool freezeRotation { get; set; }
-        public float mass { get; set; } = 1f;
-        public bool useGravity { get; set; } = true;
     }
 }

@@ -34,21 +34,6 @@ namespace UnityEngine
             set { slots = value == null ? new Material[0] : (Material[])value.Clone(); }
         }
 
-        // As in Unity, reading material gives this renderer its own copy of the first material.
-        public Material material
-        {
-            get
-            {
-                if (slots.Length == 0)
-                {
-                    return null;
-                }
-                InstanceSlot(0);
-                return slots[0];
-            }
-            set { sharedMaterial = value; }
-        }
-
         // As in Unity, reading materials gives this renderer its own copies of all its materials.
         public Material[] materials
         {
@@ -89,32 +74,7 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        private Mesh ownMesh;
-
         public Mesh sharedMesh { get; set; }
-
-        // As in Unity, reading mesh gives this filter its own copy of the shared mesh.
-        public Mesh mesh
-        {
-            get
-            {
-                if (ReferenceEquals(sharedMesh, null))
-                {
-                    return null;
-                }
-                if (!ReferenceEquals(sharedMesh, ownMesh))
-                {
-                    ownMesh = new Mesh { name = sharedMesh.name + " Instance", bounds = sharedMesh.bounds };
-                    sharedMesh = ownMesh;
-                }
-                return ownMesh;
-            }
-            set
-            {
-                sharedMesh = value;
-                ownMesh = value;
-            }
-        }
     }
 
     public class Shader : Object

@@ -5,23 +5,6 @@ namespace UnityEngine
     {
         private static System.Random generator = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
-
-        // Between 0 and 1, both inclusive.
-        public static float value
-        {
-            get { return (float)(generator.Next(0, 16777217) / 16777216.0); }
-        }
-
-        // Both bounds inclusive.
-        public static float Range(float min, float max)
-        {
-            return min + (max - min) * value;
-        }
-
         // min inclusive, max exclusive; min itself when they are equal.
         public static int Range(int min, int max)
         {

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     [Serializable]
     [DataContract]
-    public struct Rect : IEquatable<Rect>
+    public struct Rect
     {
         [DataMember(Name = "x")]
         private float m_XMin;
@@ -54,39 +54,10 @@ namespace UnityEngine
         public float yMin { get { return m_YMin; } }
         public float xMax { get { return m_XMin + m_Width; } }
         public float yMax { get { return m_YMin + m_Height; } }
-        public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } }
-        public Vector2 size { get { return new Vector2(m_Width, m_Height); } }
-        public Vector2 center { get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); } }
 
         public bool Contains(Vector2 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs)
-        {
-            return lhs.Equals(rhs);
-        }
-
-        public static bool operator !=(Rect lhs, Rect rhs)
-        {
-            return !lhs.Equals(rhs);
-        }
-
-        public bool Equals(Rect other)
-        {
-            return m_XMin.Equals(other.m_XMin) && m_YMin.Equals(other.m_YMin)
-                && m_Width.Equals(other.m_Width) && m_Height.Equals(other.m_Height);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Rect && Equals((Rect)other);
-        }
-
-        public override int GetHashCode()
-        {
-            return m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1);
         }
 
         public override string ToString()
