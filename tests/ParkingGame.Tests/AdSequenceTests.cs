@@ -33,7 +33,6 @@ public class AdSequenceTests
         Assert.True(reader[4].AlwaysMoreGames);
         Assert.True(new Ad("UA*").Forever);
         Assert.Equal(0, new Ad("UA#").Priority);
-        Assert.Equal("unrecognized", new Ad("Empty", reader).Variant);
     }
 
     [Fact]

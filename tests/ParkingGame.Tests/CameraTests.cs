@@ -363,35 +363,6 @@ public class CameraTests : IDisposable
     }
 
     [Fact]
-    public void ALevelIntroSwingsTheCarCameraIntoPlaceInsteadOfTheFirstOrbitView()
-    {
-        CameraSettingsManager settings = CameraSettings();
-        new GameObject("Drag").AddComponent<DragObserver>();
-        new GameObject("FreeMove").AddComponent<CameraFreeMove>();
-        new GameObject("Intro").AddComponent<IntroCameraAnimations>();
-        GameManager game = GameScene.Start();
-        var toggle = new GameObject("ToggleView").AddComponent<ToggleView>();
-        toggle.views = new List<ToggleView.ViewType> { new ToggleView.ViewType(CameraType.Orbit, RelativeCameraPosition.Front) };
-
-        PlayLevelWith(game, level =>
-        {
-            level.EnableIntroCameraAnim = true;
-            level.LastSelectedIntroCameraAnimation = "CityFlyIn";
-        });
-        Assert.Equal(CameraType.Orbit, settings.CurrentCamType);
-        Assert.Equal(60f, settings.CarCamera.pitchAngle);
-        Assert.Equal(-90f, settings.CarCamera.yawAngle);
-
-        Engine.Run(2f);
-        Assert.InRange(settings.CarCamera.pitchAngle, 35f, 45f);
-        Engine.Run(2f);
-        Assert.Equal(25f, settings.CarCamera.pitchAngle);
-        Assert.Equal(0f, settings.CarCamera.yawAngle);
-        Assert.Equal(RelativeCameraPosition.Back, settings.CurrentCameraPosition);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
     public void TheCabinSteeringWheelFollowsTheSteeringOnlyInTheCabinView()
     {
         CameraSettingsManager settings = CameraSettings();

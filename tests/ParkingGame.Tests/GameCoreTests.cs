@@ -27,6 +27,7 @@ public static class GameScene
         typeof(GameManager).GetField("InstanceInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         DevicePerformance.Instance.SetPerformanceClass(DevicePerformanceClass.Fast);
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
+        typeof(ApplicationInitialization).GetProperty("IsInitialized").SetValue(null, false);
     }
 
     /// <summary>

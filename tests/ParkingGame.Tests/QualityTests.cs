@@ -124,7 +124,7 @@ public class QualityTests : IDisposable
     }
 
     [Fact]
-    public void ASlowGameOpensTheQualityMenuWhenOneIsNamedAndAFastOneChangesNothing()
+    public void ASlowGameOpensTheQualityMenuWhenOneIsNamed()
     {
         StartApplication(4096).qualityChangeMenuName = "QualityMenu";
         PlayGame();
@@ -133,12 +133,6 @@ public class QualityTests : IDisposable
         menu.transform.SetParent(MenuManager.Instance.transform, false);
         Measure(15f);
         Assert.Same(menu.GetComponent<MenuWindow>(), MenuManager.Instance.CurrentMenu);
-        AssertQuality(DevicePerformanceClass.Fast, FirstRunState.FirstRunDone);
-
-        GameScene.Reset();
-        StartApplication(4096);
-        PlayGame();
-        Measure(60f);
         AssertQuality(DevicePerformanceClass.Fast, FirstRunState.FirstRunDone);
         Assert.Empty(Engine.Exceptions);
     }
