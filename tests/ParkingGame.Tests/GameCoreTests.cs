@@ -28,6 +28,11 @@ public static class GameScene
         DevicePerformance.Instance.SetPerformanceClass(DevicePerformanceClass.Fast);
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
         typeof(ApplicationInitialization).GetProperty("IsInitialized").SetValue(null, false);
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ParkingGameTests", Environment.ProcessId.ToString());
+        if (Directory.Exists(Application.persistentDataPath))
+        {
+            Directory.Delete(Application.persistentDataPath, true);
+        }
     }
 
     /// <summary>
