@@ -1,6 +1,7 @@
-// Plays the engine's part for one round of the game: registers the prefabs that level01 names, builds the game scene's
-// objects, selects the level, lets the GameManager load and start it, and drives the car past the waypoints into the
-// parking zone by moving it and delivering trigger messages; it prints the state changes and the result.
+// Plays the engine's part for one round of the game: registers the prefabs that level01 names, builds the application's
+// start, selects the level and loads the game scene, builds its objects, lets the GameManager load and start the level,
+// and drives the car past the waypoints into the parking zone by moving it and delivering trigger messages; it prints the
+// state changes, the result with the menu that the end opened, and the analytics events.
 using System;
 using System.Linq;
 using ParkingGame;
@@ -24,14 +25,19 @@ static class Program
         RegisterPrefab("Gameplay/ParkingZone", 0, typeof(EnterZoneFinish));
         RegisterPrefab("Props/TrafficCone", 0, typeof(LevelElement));
 
-        UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
+        // The application's start in the menu scene: the menu manager, which lasts across scenes with the loading menu it
+        // holds, and the application initialization, whose first frame starts the stats tracking.
+        var menus = new GameObject("Menus", typeof(MenuManager), typeof(ApplicationInitialization));
+        Menu("Loading").transform.SetParent(menus.transform, false);
+        Engine.Frame();
         GameSettings.Instance.levelSettings.LevelName = "level01";
         GameSettings.Instance.levelSettings.GameMode = GameMode.Parking;
         GameSettings.Instance.levelSettings.VehicleType = VehicleType.Car0;
         GameSettings.Instance.levelSettings.GameDifficulty = GameDifficulty.Normal;
-        // The application's start, whose first frame starts the stats tracking.
-        new GameObject("Menus", typeof(MenuManager), typeof(ApplicationInitialization));
-        Engine.Frame();
+        LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+
+        // The game scene: its end menu and its managers.
+        Menu("EndGameMenu");
         var managers = new GameObject("GameManager");
         managers.AddComponent<GameStateRecorder>();
         managers.AddComponent<EndGameAnimation>();
@@ -48,7 +54,10 @@ static class Program
         WaypointManager.Instance.WaypointVisited += (waypoint, inOrder) => Console.WriteLine("Waypoint visited at "
             + waypoint.transform.position + (inOrder ? "" : " (out of order)"));
 
-        Step();
+        while (!game.IsGameStarted)
+        {
+            Step();
+        }
         Collider car = game.Vehicle.GetComponent<Collider>();
         foreach (LevelElement target in LevelElementManager.Instance.Elements.Where(x => x is Waypoint || x is EnterZoneFinish).ToList())
         {
@@ -59,11 +68,19 @@ static class Program
         {
             Step();
         }
-        Console.WriteLine("Result: " + game.GameResult + ", elapsed time " + game.ElapsedTime.ToString("0.00") + " s");
+        Console.WriteLine("Result: " + game.GameResult + ", elapsed time " + game.ElapsedTime.ToString("0.00") + " s, menu "
+            + MenuManager.Instance.CurrentMenu.name);
         foreach (var logged in PluginManager.LoggedEvents)
         {
             Console.WriteLine("Analytics event: " + logged.Key + (logged.Value == null ? "" : " " + string.Join(", ", logged.Value)));
         }
+    }
+
+    static GameObject Menu(string name)
+    {
+        var window = new GameObject(name, typeof(MenuWindow));
+        window.SetActive(false);
+        return window;
     }
 
     /// <summary>

@@ -4,8 +4,9 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Opens and closes the menus under its object by name. Opened menus stack up: the top one shows,
-/// and going back closes it and shows the one below.
+/// Opens and closes menus by name: its own, which last with it across scene loads, and those that
+/// the loaded scene holds. Opened menus stack up: the top one shows, and going back closes it and
+/// shows the one below.
 /// </summary>
 public class MenuManager : MonoBehaviour
 {
@@ -24,16 +25,47 @@ public class MenuManager : MonoBehaviour
     private readonly List<MenuWindow> openedMenus = new List<MenuWindow>();
 
     /// <summary>
-    /// The menu on top, null when none is open.
+    /// The top menu that is no popup, null when none is open.
     /// </summary>
     public MenuWindow CurrentMenu
+    {
+        get { return openedMenus.LastOrDefault(x => !x.isPopup); }
+    }
+
+    private MenuWindow TopMenu
     {
         get { return openedMenus.LastOrDefault(); }
     }
 
+    /// <summary>
+    /// The first manager is the one for the whole run; it lasts across scene loads.
+    /// </summary>
     void Awake()
     {
-        Instance = this;
+        if (Instance == null)
+        {
+            Instance = this;
+            DontDestroyOnLoad(gameObject);
+            UnitySceneManager.LoadSceneFinished += HandleLoadSceneFinished;
+        }
+    }
+
+    void OnDestroy()
+    {
+        UnitySceneManager.LoadSceneFinished -= HandleLoadSceneFinished;
+    }
+
+    /// <summary>
+    /// Once a scene has loaded, the menus destroyed with the last one leave the stack and the
+    /// others close, the loading menu among them, as after a level's reload in place.
+    /// </summary>
+    void HandleLoadSceneFinished(string sceneName)
+    {
+        openedMenus.RemoveAll(x => x == null);
+        while (CurrentMenu != null)
+        {
+            GoBack(false);
+        }
     }
 
     /// <summary>
@@ -47,9 +79,9 @@ public class MenuManager : MonoBehaviour
             return;
         }
         MenuOpen(menu);
-        if (CurrentMenu != null)
+        if (TopMenu != null)
         {
-            CurrentMenu.gameObject.SetActive(false);
+            TopMenu.gameObject.SetActive(false);
         }
         openedMenus.Remove(menu);
         openedMenus.Add(menu);
@@ -65,23 +97,27 @@ public class MenuManager : MonoBehaviour
             return;
         }
         menu.gameObject.SetActive(false);
-        if (CurrentMenu != null)
+        if (TopMenu != null)
         {
-            CurrentMenu.gameObject.SetActive(true);
+            TopMenu.gameObject.SetActive(true);
         }
     }
 
     public void GoBack(bool animated)
     {
-        if (CurrentMenu != null)
+        if (TopMenu != null)
         {
-            CloseMenu(CurrentMenu.name, animated);
+            CloseMenu(TopMenu.name, animated);
         }
     }
 
+    /// <summary>
+    /// Its own menu of that name, else the loaded scene's.
+    /// </summary>
     public MenuWindow GetMenu(string menuName)
     {
-        return GetComponentsInChildren<MenuWindow>(true).FirstOrDefault(x => x.name == menuName);
+        return GetComponentsInChildren<MenuWindow>(true).Concat(Resources.FindObjectsOfTypeAll<MenuWindow>())
+            .FirstOrDefault(x => x.name == menuName);
     }
 
     /// <summary>

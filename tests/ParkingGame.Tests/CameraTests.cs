@@ -64,6 +64,7 @@ public class CameraTests : IDisposable
         Engine.RegisterAsset("Levels/Parking/cameras", new TextAsset(Encoding.UTF8.GetString(Serializer.Serialize(level))));
         GameSettings.Instance.levelSettings.LevelName = "cameras";
         game.LoadLevel();
+        Engine.Frame();
     }
 
     static T Place<T>(GameObject prefab, string elementPath) where T : LevelElement
@@ -235,12 +236,11 @@ public class CameraTests : IDisposable
         Engine.Frame();
         var gui = new GameObject("Gui", typeof(Camera)).AddComponent<DragObserver>();
         gui.Cam = gui.GetComponent<Camera>();
-        var menus = new GameObject("Menus");
         foreach (string menu in new[] { "OptionsMenu", "PauseMenu" })
         {
-            new GameObject(menu, typeof(MenuWindow)).transform.SetParent(menus.transform, false);
+            new GameObject(menu, typeof(MenuWindow));
         }
-        var menuManager = menus.AddComponent<MenuManager>();
+        MenuManager menuManager = MenuManager.Instance;
         Func<GameObject> button = () => new GameObject("HideGui").AddComponent<DisableGuiCameraButton>().gameObject;
 
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -341,6 +341,7 @@ public class CameraTests : IDisposable
         Engine.Frame();
 
         game.LoadLevel();
+        Engine.Frame();
         Assert.Equal(CameraType.In, settings.CurrentCamType);
         Press(toggle);
         Assert.Equal(CameraType.Orbit, settings.CurrentCamType);
@@ -358,6 +359,7 @@ public class CameraTests : IDisposable
         Assert.Equal(new[] { CameraType.Orbit, CameraType.Orbit, CameraType.Cabin, CameraType.In }, toggled);
         Press(toggle);
         game.RestartLevel();
+        Engine.Frame();
         Assert.Equal(CameraType.In, settings.CurrentCamType);
         Assert.Empty(Engine.Exceptions);
     }

@@ -36,8 +36,9 @@ public static class GameScene
     }
 
     /// <summary>
-    /// Builds the game scene's objects with level01 selected for the vehicle type and runs the first frame, which loads and
-    /// starts the level.
+    /// Builds the game scene's objects (with the menu manager of the application's start, and the menus it holds, where
+    /// none is running yet) with level01 selected for the vehicle type and runs the first frame, which loads the
+    /// level, and the second, which starts it.
     /// </summary>
     public static GameManager Start(VehicleType vehicleType = VehicleType.Car0)
     {
@@ -45,18 +46,20 @@ public static class GameScene
         RegisterPrefab("Gameplay/Waypoint", 0, typeof(Waypoint));
         var zoneVisuals = new GameObject("ZoneVisuals");
         zoneVisuals.SetActive(false);
+        zoneVisuals.AddComponent<MeshRenderer>().bounds = new Bounds(Vector3.zero, new Vector3(2f, 1f, 2f));
         Engine.RegisterAsset("ZoneVisuals", zoneVisuals);
         RegisterPrefab("Gameplay/ParkingZone", 0, typeof(EnterZoneFinish)).GetComponent<EnterZoneFinish>().zoneVisuals = zoneVisuals;
         RegisterPrefab("Props/TrafficCone", 0, typeof(LevelElement));
 
-        var menus = new GameObject("Menus");
-        foreach (string menu in new[] { "BackgroundMenu", "Loading", "PauseMenu" })
+        if (MenuManager.Instance == null)
         {
-            var window = new GameObject(menu, typeof(MenuWindow));
-            window.SetActive(false);
-            window.transform.SetParent(menus.transform, false);
+            var menus = new GameObject("Menus");
+            Menu("BackgroundMenu").transform.SetParent(menus.transform, false);
+            Menu("Loading").transform.SetParent(menus.transform, false);
+            menus.AddComponent<MenuManager>();
         }
-        menus.AddComponent<MenuManager>();
+        Menu("PauseMenu");
+        Menu("EndGameMenu");
         var managers = new GameObject("GameManager", typeof(EndGameAnimation), typeof(CrashHandling), typeof(WaypointManager),
             typeof(PlayerInput), typeof(MessageDisplayManager));
         var game = managers.AddComponent<GameManager>();
@@ -67,7 +70,15 @@ public static class GameScene
         level.VehicleType = vehicleType;
         level.GameDifficulty = GameDifficulty.Normal;
         Engine.Frame();
+        Engine.Frame();
         return game;
+    }
+
+    public static GameObject Menu(string name)
+    {
+        var window = new GameObject(name, typeof(MenuWindow));
+        window.SetActive(false);
+        return window;
     }
 
     public static GameObject RegisterPrefab(string elementPath, int layer, params Type[] components)
@@ -169,7 +180,7 @@ public class GameCoreTests : IDisposable
         GameScene.Enter(waypoints[0]);
         GameScene.Enter(waypoints[1]);
         Assert.True(WaypointManager.Instance.VisitedAll);
-        Assert.NotNull(GameObject.Find("ZoneVisuals(Clone)"));
+        Assert.Equal(new Vector3(0.5f, 1f, 0.5f), GameObject.Find("ZoneVisuals(Clone)").transform.localScale);
         GameScene.Enter(zone);
         Engine.Frame();
 
@@ -262,6 +273,7 @@ public class GameCoreTests : IDisposable
         Assert.Equal(1, finished);
 
         game.RestartLevel();
+        Engine.Frame();
         game.PlayEndGameAnimation(GameResult.Failed);
         Engine.Run(1f);
         game.RestartLevel();
@@ -389,21 +401,51 @@ public class GameCoreTests : IDisposable
         int loads = 0;
         game.LevelLoaded += () => loads++;
         Vehicle firstVehicle = game.Vehicle;
+        GameScene.Enter(new GameObject("EndZone", typeof(BoxCollider), typeof(EndGameTrigger)).transform);
+        Engine.Run(1f);
         MenuManager.Instance.OpenMenu("BackgroundMenu", false);
         MenuManager.Instance.OpenMenu("PauseMenu", true);
 
         LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+        Assert.Equal(0, loads);
+        Engine.Run(2f);
 
         Assert.Equal(1, loads);
         Assert.True(firstVehicle == null);
         Assert.NotNull(game.Vehicle);
+        Assert.Equal(GameState.Playing, game.GameState);
         Assert.Null(MenuManager.Instance.CurrentMenu);
-        Assert.All(MenuManager.Instance.GetComponentsInChildren<MenuWindow>(true), x => Assert.False(x.gameObject.activeSelf));
+        Assert.All(new[] { "BackgroundMenu", "Loading", "PauseMenu" }, x => Assert.False(MenuManager.Instance.GetMenu(x).gameObject.activeSelf));
 
+        MenuManager.Instance.OpenMenu("PauseMenu", false);
         LevelLoader.LoadLevel("menu");
+        Assert.Equal("Loading", MenuManager.Instance.CurrentMenu.name);
+        Engine.Frame();
 
         Assert.True(UnitySceneManager.CurrentSceneEquals("menu"));
         Assert.True(GameManager.Instance == null);
+        Assert.Null(MenuManager.Instance.CurrentMenu);
+        Assert.Equal(0, MenuManager.Instance.WindowsInCycle);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheMenusLastAcrossSceneLoadsSoPausingInALaterGameSceneSavesTheLevelState()
+    {
+        GameScene.Start();
+        PersistentLevelStateManager.Instance.RegisterClient(new Pickup("coin-1"));
+        LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName);
+        Engine.Frame();
+        LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+        GameScene.Start();
+        var coin = new Pickup("coin-2");
+        PersistentLevelStateManager.Instance.RegisterClient(coin);
+        coin.Take();
+
+        MenuManager.Instance.OpenMenu("PauseMenu", false);
+
+        Assert.True(MenuManager.Instance.GetMenu("PauseMenu").gameObject.activeSelf);
+        Assert.True(File.Exists(IOUtils.DataPath + "LevelState/level01_Parking.txt"));
         Assert.Empty(Engine.Exceptions);
     }
 }

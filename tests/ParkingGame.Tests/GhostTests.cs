@@ -45,7 +45,7 @@ public class GhostTests : IDisposable
     /// <summary>
     /// The game scene's objects with the ghost manager (set up before the first frame), the level's prefabs (a car with
     /// four wheels and a collider two levels down, the ghost car, the ghost and follow elements) and the level made of the
-    /// car and the given elements; runs the first frame, which loads and starts the level.
+    /// car and the given elements; runs the first frame, which loads the level, and the second, which starts it.
     /// </summary>
     static GameManager Start(Action<GhostManager> setup, params (string path, Dictionary<object, object> parameters)[] elements)
     {
@@ -66,6 +66,7 @@ public class GhostTests : IDisposable
         GameScene.RegisterPrefab("Gameplay/FollowFinish", 0, typeof(FollowVehicleFinish));
         SetLevel(elements);
 
+        new GameObject("Menus", typeof(MenuManager));
         var managers = new GameObject("GameManager", typeof(EndGameAnimation), typeof(CrashHandling), typeof(MessageDisplayManager),
             typeof(FollowIndicator));
         GameManager game = managers.AddComponent<GameManager>();
@@ -75,6 +76,7 @@ public class GhostTests : IDisposable
         level.GameMode = GameMode.Parking;
         level.VehicleType = VehicleType.Car0;
         level.GameDifficulty = GameDifficulty.Normal;
+        Engine.Frame();
         Engine.Frame();
         return game;
     }
@@ -155,12 +157,14 @@ public class GhostTests : IDisposable
 
         SetLevel(GhostElement(true, true));
         game.LoadLevel();
+        Engine.Frame();
         Assert.Single(UnityEngine.Object.FindObjectsOfType<GhostPlayer>());
         Assert.Equal(GhostRecorder.State.idle, game.Vehicle.GetComponent<GhostRecorder>().state);
 
         SetLevel();
         ghosts.loadGhostAssetOnStart = ghosts.recordOnStart = true;
         game.LoadLevel();
+        Engine.Frame();
         Assert.Equal(new[] { new Vector3(0f, 0f, -50f), new Vector3(0f, 0f, -50f), VehicleStart }, placedAt);
         Assert.Equal(new Vector3(0f, 0f, 7f), ghosts.ghostCar.transform.position);
         Assert.Equal(GhostRecorder.State.record, game.Vehicle.GetComponent<GhostRecorder>().state);
@@ -212,6 +216,7 @@ public class GhostTests : IDisposable
             if (savedTime != null)
             {
                 game.RestartLevel();
+                Engine.Frame();
             }
             Engine.Run(run.Item1);
             game.PlayEndGameAnimation(run.Item2);
@@ -376,6 +381,8 @@ public class GhostTests : IDisposable
         Assert.Equal(GameResult.Success, result);
 
         game.RestartLevel();
+
+        Engine.Frame();
         FollowAt(26f, 0.8f);
         Assert.Equal("You're getting too far", MessageDisplayManager.Instance.Message);
         Assert.Equal(GameState.Playing, game.GameState);
@@ -399,6 +406,7 @@ public class GhostTests : IDisposable
 
         Engine.Run(2f);
         game.RestartLevel();
+        Engine.Frame();
         FollowAt(31f, 0.1f);
         Assert.Equal(GameState.EndGameAnimation, game.GameState);
         Assert.Equal("Too far. They got away!!!", MessageDisplayManager.Instance.Message);
@@ -406,6 +414,7 @@ public class GhostTests : IDisposable
         Engine.Run(2f);
         SetLevel(GhostElement(false, false), FollowElement(FollowVehicleFinish.GameFinishType.WaitWhenOutOfBounds));
         game.RestartLevel();
+        Engine.Frame();
         FollowAt(15f, 1.5f);
         FollowAt(9f, 0.6f);
         Assert.Equal(GameResult.Failed, game.GameResult);

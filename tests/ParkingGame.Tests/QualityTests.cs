@@ -86,14 +86,12 @@ public class QualityTests : IDisposable
     }
 
     /// <summary>
-    /// Loads the game scene and plays its level once it has loaded.
+    /// Loads the game scene, which plays its first level.
     /// </summary>
-    private static GameManager PlayGame()
+    private static void PlayGame()
     {
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
-        GameManager game = GameScene.Start();
-        game.RestartLevel();
-        return game;
+        GameScene.Start();
     }
 
     [Fact]

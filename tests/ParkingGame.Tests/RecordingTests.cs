@@ -224,6 +224,7 @@ public class RecordingTests : IDisposable
 
         recorder.RecordingEnabled = false;
         GameManager.Instance.LoadLevel();
+        Engine.Frame();
         Assert.False(withRecording.activeSelf);
         Assert.True(withoutRecording.activeSelf);
         Assert.Empty(Engine.Exceptions);

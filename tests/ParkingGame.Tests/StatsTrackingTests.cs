@@ -63,8 +63,8 @@ public class StatsTrackingTests : IDisposable
     }
 
     /// <summary>
-    /// The first scene, the menu scene, with level01 selected: the menus, kept across scenes like the loading menu they
-    /// hold, with the unlock offer, and the application initialization, whose first frame starts the stats tracking;
+    /// The first scene, the menu scene, with level01 selected: the menu manager, which lasts across scenes with the menus
+    /// it holds, with the unlock offer, and the application initialization, whose first frame starts the stats tracking;
     /// then the main menu opens.
     /// </summary>
     private static void StartApplication()
@@ -76,37 +76,35 @@ public class StatsTrackingTests : IDisposable
         level.GameDifficulty = GameDifficulty.Normal;
         UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
         var menus = new GameObject("Menus");
-        foreach (string menu in new[] { "MainMenu", "Levels", "EndGameMenu", "Settings", "Shop", "GameMode", "UnlockLevel", "BackgroundMenu", "Loading" })
+        foreach (string menu in new[] { "MainMenu", "Levels", "Settings", "Shop", "GameMode", "UnlockLevel", "BackgroundMenu", "Loading", "SalePopup" })
         {
             var window = new GameObject(menu, typeof(MenuWindow));
+            window.GetComponent<MenuWindow>().isPopup = menu == "SalePopup";
             window.SetActive(false);
             window.transform.SetParent(menus.transform, false);
         }
         menus.AddComponent<MenuManager>();
         menus.AddComponent<UnlockLevel>();
         menus.AddComponent<ApplicationInitialization>();
-        UnityEngine.Object.DontDestroyOnLoad(menus);
         Engine.Frame();
         MenuManager.Instance.OpenMenu("MainMenu", false);
     }
 
     /// <summary>
-    /// Closes the menus and loads the game scene, whose managers (the recorder among them) load and start the selected
-    /// level on the first frame.
+    /// Loads the game scene through the level loader; the scene holds its end menu and its managers (the recorder among
+    /// them), which load the selected level on the first frame and start it on the second.
     /// </summary>
     private static GameManager PlayLevel()
     {
-        while (MenuManager.Instance.CurrentMenu != null)
-        {
-            MenuManager.Instance.GoBack(false);
-        }
-        UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
+        LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+        new GameObject("EndGameMenu", typeof(MenuWindow)).SetActive(false);
         GameScene.RegisterPrefab("Vehicles/Car0/Normal/Car", GameScene.VehicleLayer, typeof(LevelElement), typeof(Vehicle));
         GameScene.RegisterPrefab("Gameplay/Waypoint", 0, typeof(Waypoint));
         GameScene.RegisterPrefab("Gameplay/ParkingZone", 0, typeof(EnterZoneFinish));
         GameScene.RegisterPrefab("Props/TrafficCone", 0, typeof(LevelElement));
         var game = new GameObject("GameManager", typeof(GameStateRecorder), typeof(EndGameAnimation), typeof(CrashHandling),
             typeof(WaypointManager), typeof(PlayerInput), typeof(MessageDisplayManager), typeof(GameManager)).GetComponent<GameManager>();
+        Engine.Frame();
         Engine.Frame();
         return game;
     }
@@ -146,8 +144,8 @@ public class StatsTrackingTests : IDisposable
         GameManager game = PlayLevel();
         GameScene.Enter(GameScene.Elements<Waypoint>()[0]);
         Crash();
-        MenuManager.Instance.OpenMenu("EndGameMenu", false);
         game.RestartLevel();
+        Engine.Frame();
         GameScene.DriveToFinish();
         Engine.Run(3f);
         LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName);
@@ -175,6 +173,7 @@ public class StatsTrackingTests : IDisposable
         GameScene.DriveToFinish();
         Engine.Run(3f);
         game.RestartLevel();
+        Engine.Frame();
         GameScene.DriveToFinish();
         Engine.Run(3f);
 
@@ -185,6 +184,7 @@ public class StatsTrackingTests : IDisposable
         PluginManager.LoggedEvents.Clear();
         GameSettings.Instance.levelSettings.LevelName = "level02";
         LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+        Engine.Frame();
         Assert.DoesNotContain("TRIES_SKIPPED_LEVEL", Logged());
 
         foreach (Waypoint waypoint in GameScene.Elements<Waypoint>())
@@ -226,7 +226,6 @@ public class StatsTrackingTests : IDisposable
         GameScene.DriveToFinish();
         Engine.Run(3f);
         PluginManager.LoggedEvents.Clear();
-        MenuManager.Instance.OpenMenu("EndGameMenu", false);
         SocialAgent.OpenSharePanel();
         SocialAgent.OpenRateThisApp();
         AdManager.OpenMoreGames();
@@ -266,6 +265,7 @@ public class StatsTrackingTests : IDisposable
         VideoAdRequest.Available = true;
         VideoAdRequest.ShowVideoAd(VideoAdRequest.VideoAdVariant.CRASH);
         MenuManager.Instance.OpenMenu("EndGameMenu", false);
+        MenuManager.Instance.OpenMenu("SalePopup", false);
         VideoAdRequest.Outcome = VideoAdRequest.VideoAdOutcome.Canceled;
         VideoAdRequest.ShowVideoAd(VideoAdRequest.VideoAdVariant.CURRENCY_REWARD_DOUBLE);
 
@@ -273,7 +273,7 @@ public class StatsTrackingTests : IDisposable
             "VIDEO_AD_REQUESTED_CURRENCY_REWARD_DOUBLE", "VIDEO_AD_CANCEL_CURRENCY_REWARD_DOUBLE" }, Logged());
         Assert.Equal("game_NONE", Parameters("VIDEO_AD_SUCCESS_CRASH")["MenuWindow"]);
         Assert.Equal(Level01Data, Parameters("VIDEO_AD_CONTINUE"));
-        Assert.Equal("game_EndGameMenu", Parameters("VIDEO_AD_CANCEL_CURRENCY_REWARD_DOUBLE")["MenuWindow"]);
+        Assert.Equal("game_EndGameMenu_Popup_SalePopup", Parameters("VIDEO_AD_CANCEL_CURRENCY_REWARD_DOUBLE")["MenuWindow"]);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -106,7 +106,6 @@ public class StoreRewardTests : IDisposable
         popup.targetValue = "on";
         popup.itemID = new List<IAPItemID> { IAPItemID.iap_level_Baby, IAPItemID.iap_level_Kids };
         popup.popupToOpenName = "SalePopup";
-        UnityEngine.Object.DontDestroyOnLoad(menus.gameObject);
         UnityEngine.Object.DontDestroyOnLoad(popup.gameObject);
         Engine.Frame();
         Assert.Null(menus.CurrentPopupMenu);
@@ -164,7 +163,13 @@ public class StoreRewardTests : IDisposable
         string level01 = File.ReadAllText(Path.Combine(Resources.Folder, "Levels", "Parking", "level01.json"));
         Engine.RegisterAsset("Levels/Parking/level06", new TextAsset(level01.Replace("level01", "level06")) { name = "level06" });
         GameManager game = GameScene.Start();
-        var nextCar = GarageTests.NewButton<LoadNewCarLevelCommand>("NextCar");
+        var endScreenButton = new GameObject("NextCar");
+        endScreenButton.transform.SetParent(MenuManager.Instance.GetMenu("EndGameMenu").transform, false);
+        foreach (Type component in new[] { typeof(ObserverCollider), typeof(Button), typeof(LoadNewCarLevelCommand) })
+        {
+            endScreenButton.AddComponent(component);
+        }
+        var nextCar = endScreenButton.GetComponent<LoadNewCarLevelCommand>();
         var openCurrency = GarageTests.NewButton<OpenCurrencyCommonMenu>("BuyCar");
         openCurrency.vehicleType = VehicleType.Car6;
 
@@ -177,6 +182,7 @@ public class StoreRewardTests : IDisposable
 
         GarageTests.Press(openCurrency);
         GarageTests.Press(nextCar);
+        Engine.Frame();
         Assert.Equal("level06", GameSettings.Instance.levelSettings.LevelName);
         Assert.Equal("level06", game.CurrentLevelSettings.LevelName);
         Assert.Equal(1, game.LevelIndex);

@@ -1,12 +1,14 @@
 using System;
 using System.Collections;
+using ParkingGame.Levels;
 using UnityEngine;
 
 namespace ParkingGame.Gameplay
 {
     /// <summary>
     /// Decides how a crash ends the round: after the given wait it tells that the game should end
-    /// as lost. A restart drops a crash still waiting.
+    /// as lost. A new load of the level, a restart's or a reload's in place, drops a crash still
+    /// waiting.
     /// </summary>
     public class CrashHandling : MonoBehaviour
     {
@@ -31,7 +33,7 @@ namespace ParkingGame.Gameplay
 
         void Start()
         {
-            GameManager.Instance.GameRestart += StopAllCoroutines;
+            LevelDataManager.Instance.LevelLoadingStarted += StopAllCoroutines;
             if (GameStateRecorder.Instance != null)
             {
                 GameStateRecorder.Instance.StateChanged += HandleRecorderStateChanged;
@@ -40,10 +42,7 @@ namespace ParkingGame.Gameplay
 
         void OnDestroy()
         {
-            if (GameManager.Instance != null)
-            {
-                GameManager.Instance.GameRestart -= StopAllCoroutines;
-            }
+            LevelDataManager.Instance.LevelLoadingStarted -= StopAllCoroutines;
         }
 
         public void StartCrashHandlingProcess(CrashContext context, float delaySeconds)

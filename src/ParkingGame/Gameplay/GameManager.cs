@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using ParkingGame.Levels;
 using ParkingGame.Scoring;
@@ -10,7 +11,8 @@ namespace ParkingGame.Gameplay
     /// <summary>
     /// Runs a level in the game scene: loads the level that GameSettings names, takes its vehicle,
     /// starts the game and counts its time, and ends it through the end-game animation, with
-    /// Success when a finish monitor fires or Failed when the round is lost.
+    /// Success when a finish monitor fires or Failed when the round is lost; the end screen opens
+    /// the end menu before the game's end is told, so that what that menu holds hears it.
     /// </summary>
     public class GameManager : MonoBehaviour
     {
@@ -84,10 +86,13 @@ namespace ParkingGame.Gameplay
         }
 
         /// <summary>
-        /// Loads (or reloads in place) the level that GameSettings names and starts the game on it.
+        /// Loads (or reloads in place) the level that GameSettings names and starts the game on it
+        /// on the next frame, once the placed elements have started.
         /// </summary>
         public void LoadLevel()
         {
+            // A start still pending from an earlier load is dropped.
+            StopAllCoroutines();
             IsLevelLoaded = false;
             GameState = GameState.WaitingForPlayer;
             var levelSettings = GameSettings.Instance.levelSettings;
@@ -102,7 +107,12 @@ namespace ParkingGame.Gameplay
             var vehicleElement = elements.FirstOrDefault(x => LevelDataManager.Instance.IsCarPath(x.elementPath));
             Vehicle = vehicleElement == null ? null : vehicleElement.GetComponent<Vehicle>();
             Garage.GarageUpgrades.LoadUpgradedUnityCarSettings(levelSettings.VehicleType);
+            StartCoroutine(StartGame());
+        }
 
+        IEnumerator StartGame()
+        {
+            yield return null;
             IsLevelLoaded = true;
             LevelLoaded();
             VehicleLoaded();
@@ -161,6 +171,7 @@ namespace ParkingGame.Gameplay
         {
             GameState = GameState.EndGameScreen;
             SaveScore();
+            MenuManager.Instance.OpenMenu("EndGameMenu", true);
             GameFinished();
             CurrentScoreData = LoadScoreData();
             LevelDataReloaded();

@@ -65,6 +65,13 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        /// <summary>Every object of the type in the loaded scenes, on inactive GameObjects too; of the assets, none is
+        /// searched.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return Engine.LiveGameObjects().SelectMany(g => g.components.OfType<T>()).ToArray();
+        }
+
         public static AsyncOperation UnloadUnusedAssets()
         {
             return new AsyncOperation();
