@@ -5,6 +5,7 @@
 using System;
 using System.Linq;
 using ParkingGame;
+using ParkingGame.GameConfiguration;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
 using ParkingGame.Waypoints;
@@ -20,7 +21,9 @@ static class Program
 
     static void Main()
     {
-        RegisterPrefab("Vehicles/Car0/Normal/Car", LayerMask.NameToLayer("Vehicle"), typeof(LevelElement), typeof(Vehicle));
+        // The prefab of the vehicle that the game config names for the level.
+        GameConfigDataManager.Instance.Config.TryGetVehicleType(GameMode.Parking, "level01", out VehicleType vehicleType);
+        RegisterPrefab("Vehicles/" + vehicleType + "/Normal/Car", LayerMask.NameToLayer("Vehicle"), typeof(LevelElement), typeof(Vehicle));
         RegisterPrefab("Gameplay/Waypoint", 0, typeof(Waypoint));
         RegisterPrefab("Gameplay/ParkingZone", 0, typeof(EnterZoneFinish));
         RegisterPrefab("Props/TrafficCone", 0, typeof(LevelElement));
@@ -32,7 +35,6 @@ static class Program
         Engine.Frame();
         GameSettings.Instance.levelSettings.LevelName = "level01";
         GameSettings.Instance.levelSettings.GameMode = GameMode.Parking;
-        GameSettings.Instance.levelSettings.VehicleType = VehicleType.Car0;
         GameSettings.Instance.levelSettings.GameDifficulty = GameDifficulty.Normal;
         LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
 
@@ -48,7 +50,8 @@ static class Program
 
         game.LevelLoaded += () => Console.WriteLine("Level loaded: " + game.CurrentLevelSettings.LevelName + ", "
             + LevelElementManager.Instance.Elements.Count() + " elements");
-        game.VehicleLoaded += () => Console.WriteLine("Vehicle loaded at " + game.Vehicle.transform.position);
+        game.VehicleLoaded += () => Console.WriteLine("Vehicle loaded: " + GameSettings.Instance.levelSettings.VehicleType + " at "
+            + game.Vehicle.transform.position);
         game.GameStarted += () => Console.WriteLine("Game started");
         game.GameFinished += () => Console.WriteLine("Game finished: " + game.GameResult);
         WaypointManager.Instance.WaypointVisited += (waypoint, inOrder) => Console.WriteLine("Waypoint visited at "

@@ -17,12 +17,12 @@ public class GameConfigurationTests
         GameConfig config = GameConfigDataManager.Instance.LoadGameConfig();
 
         Assert.Equal(new[] { GameMode.Parking }, config.GameModeOrder);
-        Assert.True(config.TryGetSceneryName(GameMode.Parking, "Level02", out string scenery));
+        Assert.True(config.TryGetSceneryName(GameMode.Parking, "level06", out string scenery));
         Assert.Equal("Harbour", scenery);
         Assert.True(config.TryGetSceneryName(GameMode.Parking, "Level01", out scenery));
         Assert.Equal("City", scenery);
-        Assert.True(config.TryGetVehicleType(GameMode.Parking, "Level02", out VehicleType vehicle));
-        Assert.Equal(VehicleType.Car3, vehicle);
+        Assert.True(config.TryGetVehicleType(GameMode.Parking, "level06", out VehicleType vehicle));
+        Assert.Equal(VehicleType.Car6, vehicle);
         Assert.True(config.TryGetVehicleType(GameMode.Parking, "Level01", out vehicle));
         Assert.Equal(VehicleType.Car0, vehicle);
         Assert.True(config.TryGetGameModeWithDefaultVehicle(VehicleType.Car0, out GameMode mode));
@@ -32,8 +32,8 @@ public class GameConfigurationTests
         Assert.True(config.TryGetCustomParameter(GameMode.Parking, "Level01", SimpleConfigurationParameters.LevelUnlockInterval, out string interval));
         Assert.Equal("3", interval);
         // A level with its own entry answers alone.
-        Assert.False(config.TryGetCustomParameter(GameMode.Parking, "Level02", SimpleConfigurationParameters.LevelUnlockInterval, out interval));
-        Assert.True(config.TryGetCustomParameter(GameMode.Parking, "Level02", MissionConfigurationParameters.Reward, out object reward));
+        Assert.False(config.TryGetCustomParameter(GameMode.Parking, "level06", SimpleConfigurationParameters.LevelUnlockInterval, out interval));
+        Assert.True(config.TryGetCustomParameter(GameMode.Parking, "level06", MissionConfigurationParameters.Reward, out object reward));
         Assert.Equal(150, (int)reward);
         Assert.True(config.TryGetCustomParameter(GameMode.Parking, "Level01", MissionConfigurationParameters.Reward, out reward));
         Assert.Equal(100, (int)reward);

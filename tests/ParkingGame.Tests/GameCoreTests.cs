@@ -37,12 +37,12 @@ public static class GameScene
 
     /// <summary>
     /// Builds the game scene's objects (with the menu manager of the application's start, and the menus it holds, where
-    /// none is running yet) with level01 selected for the vehicle type and runs the first frame, which loads the
+    /// none is running yet) with level01 selected, which the game config gives Car0, and runs the first frame, which loads the
     /// level, and the second, which starts it.
     /// </summary>
-    public static GameManager Start(VehicleType vehicleType = VehicleType.Car0)
+    public static GameManager Start()
     {
-        RegisterPrefab("Vehicles/" + vehicleType + "/Normal/Car", VehicleLayer, typeof(LevelElement), typeof(Vehicle)).name = vehicleType.ToString();
+        RegisterPrefab("Vehicles/Car0/Normal/Car", VehicleLayer, typeof(LevelElement), typeof(Vehicle)).name = "Car0";
         RegisterPrefab("Gameplay/Waypoint", 0, typeof(Waypoint));
         var zoneVisuals = new GameObject("ZoneVisuals");
         zoneVisuals.SetActive(false);
@@ -67,7 +67,6 @@ public static class GameScene
         GameLevelSettings level = GameSettings.Instance.levelSettings;
         level.LevelName = "level01";
         level.GameMode = GameMode.Parking;
-        level.VehicleType = vehicleType;
         level.GameDifficulty = GameDifficulty.Normal;
         Engine.Frame();
         Engine.Frame();
@@ -135,16 +134,17 @@ public class GameCoreTests : IDisposable
     }
 
     [Fact]
-    public void LoadingALevelPlacesItsElementsWithTheSelectedVehicleAndSkipsThoseTooHeavyForTheDevice()
+    public void LoadingALevelPlacesItsElementsWithTheVehicleTheConfigNamesAndSkipsThoseTooHeavyForTheDevice()
     {
         DevicePerformance.Instance.SetPerformanceClass(DevicePerformanceClass.Slow);
-        GameScene.RegisterPrefab("Vehicles/Car0/Normal/Car", GameScene.VehicleLayer, typeof(LevelElement), typeof(Vehicle));
-        GameManager game = GameScene.Start(VehicleType.Car1);
+        GameSettings.Instance.levelSettings.VehicleType = VehicleType.Car1;
+        GameManager game = GameScene.Start();
 
         Assert.True(game.IsLevelLoaded);
         Assert.Equal(GameState.Playing, game.GameState);
         Assert.Equal(40f, game.CurrentLevelSettings.TargetTime);
-        Assert.Equal("Car1", game.Vehicle.name);
+        Assert.Equal(VehicleType.Car0, GameSettings.Instance.levelSettings.VehicleType);
+        Assert.Equal("Car0", game.Vehicle.name);
         Assert.Equal(Vector3.zero, game.Vehicle.transform.position);
         Assert.Equal(new[] { new Vector3(0f, 0f, 20f), new Vector3(15f, 0f, 35f) },
             GameScene.Elements<Waypoint>().Select(x => x.transform.position));

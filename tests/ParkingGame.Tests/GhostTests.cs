@@ -74,7 +74,6 @@ public class GhostTests : IDisposable
         GameLevelSettings level = GameSettings.Instance.levelSettings;
         level.LevelName = LevelName;
         level.GameMode = GameMode.Parking;
-        level.VehicleType = VehicleType.Car0;
         level.GameDifficulty = GameDifficulty.Normal;
         Engine.Frame();
         Engine.Frame();

@@ -72,7 +72,6 @@ public class StatsTrackingTests : IDisposable
         GameLevelSettings level = GameSettings.Instance.levelSettings;
         level.LevelName = "level01";
         level.GameMode = GameMode.Parking;
-        level.VehicleType = VehicleType.Car0;
         level.GameDifficulty = GameDifficulty.Normal;
         UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
         var menus = new GameObject("Menus");

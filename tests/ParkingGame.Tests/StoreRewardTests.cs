@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using IAP;
+using ParkingGame;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
 using Settings;
@@ -160,8 +160,7 @@ public class StoreRewardTests : IDisposable
     [Fact]
     public void TheNextCarButtonShowsOnceTheNextLevelIsOpenAndLoadsTheFirstLevelOfTheChosenVehicle()
     {
-        string level01 = File.ReadAllText(Path.Combine(Resources.Folder, "Levels", "Parking", "level01.json"));
-        Engine.RegisterAsset("Levels/Parking/level06", new TextAsset(level01.Replace("level01", "level06")) { name = "level06" });
+        GameScene.RegisterPrefab("Vehicles/Car6/Normal/Car", GameScene.VehicleLayer, typeof(LevelElement), typeof(Vehicle)).name = "Car6";
         GameManager game = GameScene.Start();
         var endScreenButton = new GameObject("NextCar");
         endScreenButton.transform.SetParent(MenuManager.Instance.GetMenu("EndGameMenu").transform, false);
@@ -187,6 +186,7 @@ public class StoreRewardTests : IDisposable
         Assert.Equal("level06", game.CurrentLevelSettings.LevelName);
         Assert.Equal(1, game.LevelIndex);
         Assert.Equal(GameState.Playing, game.GameState);
+        Assert.Equal("Car6", game.Vehicle.name);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -9,8 +9,8 @@ using UnityEngine;
 namespace ParkingGame.Gameplay
 {
     /// <summary>
-    /// Runs a level in the game scene: loads the level that GameSettings names, takes its vehicle,
-    /// starts the game and counts its time, and ends it through the end-game animation, with
+    /// Runs a level in the game scene: loads the level that GameSettings names with the vehicle that
+    /// the game config names for it, starts the game and counts its time, and ends it through the end-game animation, with
     /// Success when a finish monitor fires or Failed when the round is lost; the end screen opens
     /// the end menu before the game's end is told, so that what that menu holds hears it.
     /// </summary>
@@ -96,6 +96,12 @@ namespace ParkingGame.Gameplay
             IsLevelLoaded = false;
             GameState = GameState.WaitingForPlayer;
             var levelSettings = GameSettings.Instance.levelSettings;
+            // The level is played with the vehicle that the game config names for it.
+            VehicleType vehicleType;
+            if (GameConfiguration.GameConfigDataManager.Instance.Config.TryGetVehicleType(levelSettings.GameMode, levelSettings.LevelName, out vehicleType))
+            {
+                levelSettings.VehicleType = vehicleType;
+            }
             CurrentLevelSettings = LevelDataManager.Instance.LoadLevel(levelSettings.LevelName, levelSettings.GameMode);
             CurrentScoreData = LoadScoreData();
 
