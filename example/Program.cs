@@ -27,6 +27,7 @@ static class Program
         RegisterPrefab("Gameplay/Waypoint", 0, typeof(Waypoint));
         RegisterPrefab("Gameplay/ParkingZone", 0, typeof(EnterZoneFinish));
         RegisterPrefab("Props/TrafficCone", 0, typeof(LevelElement));
+        RegisterPrefab("Gameplay/Pickup", 0, typeof(Pickup));
 
         // The application's start in the menu scene: the menu manager, which lasts across scenes with the loading menu it
         // holds, and the application initialization, whose first frame starts the stats tracking.

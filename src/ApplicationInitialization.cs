@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Sits in the first scene: marks the application initialized on its first frame and tells the
-/// listeners.
+/// listeners; when the application comes back to the front afterwards, it tells them to refresh
+/// what depends on its remote parameters.
 /// </summary>
 public class ApplicationInitialization : MonoBehaviour
 {
@@ -24,6 +25,14 @@ public class ApplicationInitialization : MonoBehaviour
         if (InitializedEvent != null)
         {
             InitializedEvent();
+        }
+    }
+
+    void OnApplicationFocus(bool hasFocus)
+    {
+        if (hasFocus && IsInitialized && Refresh != null)
+        {
+            Refresh();
         }
     }
 }

@@ -3,7 +3,8 @@ using UnityEngine;
 namespace Garage
 {
     /// <summary>
-    /// The garage scene's controller: says whether the garage offers its paint colour picker.
+    /// The garage scene's controller: says whether the garage offers its paint colour picker, and
+    /// joins the shown cars to it when the scene starts.
     /// </summary>
     public class GarageManager : MonoBehaviour
     {
@@ -14,6 +15,14 @@ namespace Garage
         void Awake()
         {
             Instance = this;
+        }
+
+        /// <summary>
+        /// The vehicle list joins the paint picker when it is first asked for.
+        /// </summary>
+        void Start()
+        {
+            _ = GarageVehiclesList.Instance;
         }
     }
 }

@@ -59,14 +59,19 @@ public class BuildVersionTests : IDisposable
     }
 
     [Fact]
-    public void OtherBuildShowsItsInfoOnlyWhenTheRemoteFlagIsOn()
+    public void OtherBuildShowsItsInfoOnlyWhenTheRemoteFlagIsOnOnceTheApplicationComesBackToTheFront()
     {
         BuildInfoDataManager.SaveBuildInfo(new BuildInfoDefinition());
         InitializeApplication();
+        GameObject go = StartBuildVersion();
+        Assert.Null(go.GetComponent<BuildVersionGUI>());
 
-        Assert.Null(StartBuildVersion().GetComponent<BuildVersionGUI>());
         PluginManager.Parameters["DISPLAY_BUILD_INFO"] = "true";
-        Assert.NotNull(StartBuildVersion().GetComponent<BuildVersionGUI>());
+        GameObject.Find("Init").SendMessage("OnApplicationFocus", false);
+        Assert.Null(go.GetComponent<BuildVersionGUI>());
+        GameObject.Find("Init").SendMessage("OnApplicationFocus", true);
+        Assert.NotNull(go.GetComponent<BuildVersionGUI>());
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -50,6 +50,7 @@ public static class GameScene
         Engine.RegisterAsset("ZoneVisuals", zoneVisuals);
         RegisterPrefab("Gameplay/ParkingZone", 0, typeof(EnterZoneFinish)).GetComponent<EnterZoneFinish>().zoneVisuals = zoneVisuals;
         RegisterPrefab("Props/TrafficCone", 0, typeof(LevelElement));
+        RegisterPrefab("Gameplay/Pickup", 0, typeof(Pickup));
 
         if (MenuManager.Instance == null)
         {
@@ -157,7 +158,7 @@ public class GameCoreTests : IDisposable
         game.LoadLevel();
 
         Assert.Equal(2, GameScene.Elements<LevelElement>().Count(x => x.elementPath == "Props/TrafficCone"));
-        Assert.Equal(6, GameScene.Elements<LevelElement>().Length);
+        Assert.Equal(7, GameScene.Elements<LevelElement>().Length);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -314,58 +315,37 @@ public class GameCoreTests : IDisposable
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>
-    /// A pickup of the level whose state (taken or not) is kept between sessions.
-    /// </summary>
-    private class Pickup : IPersistentLevelObject
-    {
-        public Pickup(string guid)
-        {
-            ElementGUID = guid;
-        }
-
-        public event Action<IPersistentLevelObject, object> StateChanged = delegate { };
-
-        public string ElementGUID { get; private set; }
-
-        public object State { get; private set; }
-
-        public void SetObjectState(object state)
-        {
-            State = state;
-        }
-
-        public void Take()
-        {
-            StateChanged(this, true);
-        }
-    }
+    private const string PickupGuid = "6f1c2b8e-4a53-4d7e-9a3b-2f9c1d7e5a10";
 
     [Fact]
-    public void PersistentObjectStateIsSavedOnFinishAndHandedBackForTheSameLevelOnly()
+    public void APickupTakenInPlayStaysTakenWhenItsLevelIsLoadedAgainAndOneNotTakenIsShown()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ParkingGameTests", Guid.NewGuid().ToString());
         GameManager game = GameScene.Start();
-        var coin = new Pickup("coin-1");
-        PersistentLevelStateManager.Instance.RegisterClient(coin);
-        Assert.Null(coin.State);
-        coin.Take();
+        Func<Pickup> pickup = () => GameScene.Elements<Pickup>().Single();
+        Assert.Equal(PickupGuid, pickup().ElementGUID);
+        GameScene.Enter(pickup(), new GameObject("Traffic", typeof(BoxCollider)).GetComponent<Collider>());
         GameScene.DriveToFinish();
         Engine.Run(3f);
-        Assert.True(File.Exists(IOUtils.DataPath + "LevelState/level01_Parking.txt"));
-
-        typeof(PersistentLevelStateManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         game.LoadLevel();
-        var nextSession = new Pickup("coin-1");
-        PersistentLevelStateManager.Instance.RegisterClient(nextSession);
-        Assert.Equal(true, nextSession.State);
+        Engine.Frame();
+        Assert.True(pickup().gameObject.activeSelf);
 
-        GameSettings.Instance.levelSettings.LevelName = "level02";
-        LevelDataManager.Instance.LoadLevel(new LevelData { Elements = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<LevelElementSerializable>>() });
-        var otherLevel = new Pickup("coin-1");
-        PersistentLevelStateManager.Instance.RegisterClient(otherLevel);
-        Assert.Null(otherLevel.State);
-        Directory.Delete(Application.persistentDataPath, true);
+        GameScene.Enter(pickup());
+        Assert.False(pickup().gameObject.activeSelf);
+        GameScene.DriveToFinish();
+        Engine.Run(3f);
+        game.LoadLevel();
+        Engine.Frame();
+        Assert.False(pickup().gameObject.activeSelf);
+
+        GameScene.RegisterPrefab("Vehicles/Car6/Normal/Car", GameScene.VehicleLayer, typeof(LevelElement), typeof(Vehicle));
+        GameSettings.Instance.levelSettings.LevelName = "level06";
+        game.LoadLevel();
+        Engine.Frame();
+        GameScene.DriveToFinish();
+        Engine.Run(3f);
+        Assert.Equal(GameState.EndGameScreen, game.GameState);
+        Assert.DoesNotContain(PickupGuid, File.ReadAllText(IOUtils.DataPath + "LevelState/level06_Parking.txt"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -433,19 +413,16 @@ public class GameCoreTests : IDisposable
     public void TheMenusLastAcrossSceneLoadsSoPausingInALaterGameSceneSavesTheLevelState()
     {
         GameScene.Start();
-        PersistentLevelStateManager.Instance.RegisterClient(new Pickup("coin-1"));
         LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName);
         Engine.Frame();
         LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
         GameScene.Start();
-        var coin = new Pickup("coin-2");
-        PersistentLevelStateManager.Instance.RegisterClient(coin);
-        coin.Take();
+        GameScene.Enter(GameScene.Elements<Pickup>().Single());
 
         MenuManager.Instance.OpenMenu("PauseMenu", false);
 
         Assert.True(MenuManager.Instance.GetMenu("PauseMenu").gameObject.activeSelf);
-        Assert.True(File.Exists(IOUtils.DataPath + "LevelState/level01_Parking.txt"));
+        Assert.Contains(PickupGuid, File.ReadAllText(IOUtils.DataPath + "LevelState/level01_Parking.txt"));
         Assert.Empty(Engine.Exceptions);
     }
 }

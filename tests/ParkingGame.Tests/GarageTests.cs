@@ -126,7 +126,7 @@ public class GarageTests : IDisposable
     {
         GarageVehiclesList list = BuildShowroom(VehicleType.Car4, VehicleType.Car5);
         Engine.Run(2f);
-        AssertShown(GarageVehiclesList.Instance, VehicleType.Car4);
+        AssertShown(list, VehicleType.Car4);
         GarageVehicle car = list.CurrentGarageVehicle;
 
         GarageColorsList.Instance.SelectColor(2);
