@@ -10,9 +10,10 @@ namespace ParkingGame.Gameplay
 {
     /// <summary>
     /// Runs a level in the game scene: loads the level that GameSettings names with the vehicle that
-    /// the game config names for it, starts the game and counts its time, and ends it through the end-game animation, with
-    /// Success when a finish monitor fires or Failed when the round is lost; the end screen opens
-    /// the end menu before the game's end is told, so that what that menu holds hears it.
+    /// the game config names for it, starts the game and counts its time, and ends it through the
+    /// end-game animation, with Success when a finish monitor fires or Failed when the round is
+    /// lost; the end screen opens the end menu before the game's end is told, so that what that
+    /// menu holds hears it.
     /// </summary>
     public class GameManager : MonoBehaviour
     {
