@@ -380,7 +380,6 @@ public class GhostTests : IDisposable
         Assert.Equal(GameResult.Success, result);
 
         game.RestartLevel();
-
         Engine.Frame();
         FollowAt(26f, 0.8f);
         Assert.Equal("You're getting too far", MessageDisplayManager.Instance.Message);

@@ -77,9 +77,8 @@ public class StatsTrackingTests : IDisposable
         var menus = new GameObject("Menus");
         foreach (string menu in new[] { "MainMenu", "Levels", "Settings", "Shop", "GameMode", "UnlockLevel", "BackgroundMenu", "Loading", "SalePopup" })
         {
-            var window = new GameObject(menu, typeof(MenuWindow));
+            GameObject window = GameScene.Menu(menu);
             window.GetComponent<MenuWindow>().isPopup = menu == "SalePopup";
-            window.SetActive(false);
             window.transform.SetParent(menus.transform, false);
         }
         menus.AddComponent<MenuManager>();
@@ -96,7 +95,7 @@ public class StatsTrackingTests : IDisposable
     private static GameManager PlayLevel()
     {
         LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
-        new GameObject("EndGameMenu", typeof(MenuWindow)).SetActive(false);
+        GameScene.Menu("EndGameMenu");
         GameScene.RegisterPrefab("Vehicles/Car0/Normal/Car", GameScene.VehicleLayer, typeof(LevelElement), typeof(Vehicle));
         GameScene.RegisterPrefab("Gameplay/Waypoint", 0, typeof(Waypoint));
         GameScene.RegisterPrefab("Gameplay/ParkingZone", 0, typeof(EnterZoneFinish));
