@@ -1,9 +1,10 @@
 using UnityEngine;
 using ParkingGame.Gameplay;
+using ParkingGame.Levels;
 
 /// <summary>
 /// Base for triggers that react only to colliders on the "Vehicle" layer and reset their state when
-/// the game restarts.
+/// the game restarts or a level starts loading.
 /// </summary>
 public abstract class VehicleActionTrigger : MonoBehaviour
 {
@@ -56,11 +57,12 @@ public abstract class VehicleActionTrigger : MonoBehaviour
     private void AttachEventHandlers()
     {
         GameManager.Instance.GameRestart += HandleGameRestart;
+        LevelDataManager.Instance.LevelLoadingStarted += HandleGameRestart;
     }
 
     private void HandleInstanceInit()
     {
-        // Unsubscribes first, so a later InstanceInit does not attach the restart handler a second
+        // Unsubscribes first, so a later InstanceInit does not attach the handlers a second
         // time.
         GameManager.InstanceInit -= HandleInstanceInit;
         AttachEventHandlers();
@@ -72,6 +74,7 @@ public abstract class VehicleActionTrigger : MonoBehaviour
         {
             GameManager.Instance.GameRestart -= HandleGameRestart;
         }
+        LevelDataManager.Instance.LevelLoadingStarted -= HandleGameRestart;
     }
     
     private void HandleGameRestart()

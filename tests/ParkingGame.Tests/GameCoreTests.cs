@@ -381,7 +381,8 @@ public class GameCoreTests : IDisposable
         int loads = 0;
         game.LevelLoaded += () => loads++;
         Vehicle firstVehicle = game.Vehicle;
-        GameScene.Enter(new GameObject("EndZone", typeof(BoxCollider), typeof(EndGameTrigger)).transform);
+        var endZone = new GameObject("EndZone", typeof(BoxCollider), typeof(EndGameTrigger));
+        GameScene.Enter(endZone.transform);
         Engine.Run(1f);
         MenuManager.Instance.OpenMenu("BackgroundMenu", false);
         MenuManager.Instance.OpenMenu("PauseMenu", true);
@@ -396,6 +397,10 @@ public class GameCoreTests : IDisposable
         Assert.Equal(GameState.Playing, game.GameState);
         Assert.Null(MenuManager.Instance.CurrentMenu);
         Assert.All(new[] { "BackgroundMenu", "Loading", "PauseMenu" }, x => Assert.False(MenuManager.Instance.GetMenu(x).gameObject.activeSelf));
+        GameScene.Enter(endZone.transform);
+        Engine.Run(2.6f);
+        Assert.Equal(GameState.EndGameAnimation, game.GameState);
+        Assert.Equal(GameResult.Failed, game.GameResult);
 
         MenuManager.Instance.OpenMenu("PauseMenu", false);
         LevelLoader.LoadLevel("menu");
