@@ -324,6 +324,9 @@ namespace GameStateRecording
             this.carActive.RemoveToTime(-1f);
             this.initialized.RemoveToTime(-1f);
             this.breaking.RemoveToTime(-1f);
+            this.sign.RemoveToTime(-1f);
+            this.checkForSign.RemoveToTime(-1f);
+            this.signTime.RemoveToTime(-1f);
             this.turnDirection.RemoveToTime(-1f);
             this.currentCrossing.RemoveToTime(-1f);
             this.startRoute.RemoveToTime(-1f);

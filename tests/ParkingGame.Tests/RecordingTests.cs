@@ -1,4 +1,8 @@
 using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using GameStateRecording;
 using ParkingGame.Audio;
 using ParkingGame.Cameras;
 using ParkingGame.Gameplay;
@@ -117,6 +121,24 @@ public class RecordingTests : IDisposable
         Assert.Equal(7, tracker.GetValue(10f));
         tracker.RemoveToTime(-1f);
         Assert.Empty(tracker.valueChanges);
+    }
+
+    [Fact]
+    public void ClearingATrafficCarStateDropsEveryTrackedChangeAndRecord()
+    {
+        var state = new NewTrafficCarState(2, 0);
+        FieldInfo[] trackers = typeof(NewTrafficCarState).GetFields().Where(x => x.FieldType.IsGenericType
+            && x.FieldType.GetGenericTypeDefinition() == typeof(ValueChangeTracker<>)).ToArray();
+        foreach (FieldInfo tracker in trackers)
+        {
+            Type value = tracker.FieldType.GetGenericArguments()[0];
+            tracker.SetValue(state, Activator.CreateInstance(tracker.FieldType, value.IsValueType ? Activator.CreateInstance(value) : null));
+        }
+        state.records[1].FrameTime = 1f;
+
+        state.Clear();
+        Assert.All(trackers, x => Assert.Empty((IEnumerable)x.FieldType.GetField("valueChanges").GetValue(x.GetValue(state))));
+        Assert.Equal(-1f, state.records[1].FrameTime);
     }
 
     [Fact]
