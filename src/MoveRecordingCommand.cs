@@ -129,10 +129,10 @@ public class MoveRecordingCommand : MonoBehaviour
 
         while (running)
         {
-            // The time is recomputed from the current elapsed time plus the whole span since the
-            // press, so the shift grows each frame. Example: moveSpeed 2, direction -1, 0.5 s held
-            // gives a target 1 s before the current time.
+            // The time moves on from the current elapsed time by the span since the last frame.
+            // Example: moveSpeed 2, direction -1, 0.5 s held moves it 1 s back.
             GameStateRecorder.Instance.SetTime(GameManager.Instance.ElapsedTime + moveSpeed * directionVal * (Time.realtimeSinceStartup - lastTime));
+            lastTime = Time.realtimeSinceStartup;
 
             if (dragSlider != null)
             {

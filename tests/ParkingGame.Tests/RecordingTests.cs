@@ -202,7 +202,7 @@ public class RecordingTests : IDisposable
         Engine.Run(0.3f, 0.1f);
         Release(back);
         Engine.Run(0.5f, 0.1f);
-        Assert.Equal(recorder.recordingEndTime - 0.6f, Elapsed, 3);
+        Assert.Equal(recorder.recordingEndTime - 0.3f, Elapsed, 3);
         Assert.Equal(Elapsed / recorder.recordingEndTime, slider.Value, 3);
 
         audio.Pause = true;
