@@ -37,7 +37,9 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
 
 	protected override void VehicleExitedTrigger( Collider collider )
 	{
-		if (CameraSettingsManager.Instance != null && CameraSettingsManager.Instance.CarCamera != null)
+		// Only a vehicle that this trigger counted in is counted out, so an exit after a reset
+		// leaves the shared count alone.
+		if (isActive && CameraSettingsManager.Instance != null && CameraSettingsManager.Instance.CarCamera != null)
 		{
 			activeTriggersCount--;
 			if (activeTriggersCount == 0)

@@ -202,6 +202,12 @@ public class CameraTests : IDisposable
         GameScene.Enter(zones[0]);
         game.RestartLevel();
         Assert.Equal(CarCameras.CameraMode.WorldRelative, settings.CarCamera.cameraMode);
+
+        // The vehicle leaving after the restart counted it out is not counted out again.
+        zones[0].SendMessage("OnTriggerExit", car);
+        GameScene.Enter(zones[1], car);
+        zones[1].SendMessage("OnTriggerExit", car);
+        Assert.Equal(CarCameras.CameraMode.WorldRelative, settings.CarCamera.cameraMode);
     }
 
     [Fact]
