@@ -54,6 +54,11 @@ public class DisconnectCameraTargetCommand : MonoBehaviour
     void HandleGameRestarted()
     {
         isConnected = true;
+        CameraSettingsManager.Instance.isInLockedState = false;
+        if (CameraSettingsManager.Instance.CarCamera.target == tmpTransform)
+        {
+            CameraSettingsManager.Instance.CarCamera.target = lastTarget;
+        }
         button.buttonState = Button.ButtonState.Up;
     }
 

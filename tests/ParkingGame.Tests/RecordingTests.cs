@@ -312,6 +312,12 @@ public class RecordingTests : IDisposable
         recorder.StopRewind();
         Assert.Same(carTarget, cameras.target);
         Assert.Equal(Button.ButtonState.Up, disconnect.GetComponent<Button>().buttonState);
+
+        Press(disconnect);
+        Release(disconnect);
+        GameManager.Instance.RestartLevel();
+        Assert.Same(carTarget, cameras.target);
+        Assert.False(settings.isInLockedState);
         Assert.Empty(Engine.Exceptions);
     }
 
