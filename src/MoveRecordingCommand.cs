@@ -163,7 +163,7 @@ public class MoveRecordingCommand : MonoBehaviour
         int directionVal = (int)direction;
 
         // Drag camera is disabled and the far clip widened to 400 for playback; both are restored
-        // only when the loop ends normally.
+        // when the loop ends.
         DragObserver.Instance.Cam.enabled = false;
         CameraFarClipTMP = CameraSettingsManager.Instance.CarCamera.camera.farClipPlane;
         CameraSettingsManager.Instance.CarCamera.camera.farClipPlane = 400;
@@ -197,9 +197,9 @@ public class MoveRecordingCommand : MonoBehaviour
             }
             else
             {
-                // Leaving here skips restoring the far clip plane, the audio pause and the drag
-                // camera.
-                yield break;
+                // An audio pause ends playback; the far clip plane and the drag camera are restored
+                // below.
+                break;
             }
 
             yield return null;

@@ -218,6 +218,16 @@ public class RecordingTests : IDisposable
         Assert.True(audio.Pause);
         Assert.True(dragCamera.enabled);
         Assert.Equal(1000f, cameras.camera.farClipPlane);
+
+        // Pausing the audio ends a playback and puts the cameras back too.
+        recorder.SetTime(1f);
+        Press(play);
+        Release(play);
+        Engine.Frame(0.1f);
+        audio.Pause = true;
+        Engine.Frame(0.1f);
+        Assert.True(dragCamera.enabled);
+        Assert.Equal(1000f, cameras.camera.farClipPlane);
         Assert.Empty(Engine.Exceptions);
     }
 
