@@ -71,6 +71,7 @@ public class DisconnectCameraTargetCommand : MonoBehaviour
         {
             CameraSettingsManager.Instance.CarCamera.target = lastTarget;
             isConnected = true;
+            CameraSettingsManager.Instance.isInLockedState = false;
             button.buttonState = Button.ButtonState.Up;
         }
     }
