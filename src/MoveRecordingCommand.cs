@@ -170,7 +170,7 @@ public class MoveRecordingCommand : MonoBehaviour
 
         while (running)
         {
-            if (!AudioManager.Instance.Pause)
+            if (AudioManager.Instance == null || !AudioManager.Instance.Pause)
             {
                 // Advances a fixed 0.02 per rendered frame, so playback speed depends on frame
                 // rate.
