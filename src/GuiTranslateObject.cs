@@ -106,9 +106,10 @@ public class GuiTranslateObject : MonoBehaviour
     {
         if (awaked)
         {
-            // Shifting both endpoints keeps later animations relative to the moved object; before
+            // Shifting the endpoints keeps later animations relative to the moved object; before
             // Awake they are not set yet.
             showPos += del;
+            showPosLocal += del;
             hidePos += del;
         }
         transform.Translate(del);

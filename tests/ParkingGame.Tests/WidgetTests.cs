@@ -68,6 +68,23 @@ public class WidgetTests : IDisposable
     }
 
     [Fact]
+    public void APanelInLocalPositionsMovedByTranslateObjectShowsAtItsNewPlace()
+    {
+        var go = new GameObject("Panel");
+        go.SetActive(false);
+        go.transform.SetParent(new GameObject("Parent").transform, false);
+        go.transform.localPosition = new Vector3(1f, 2f, 3f);
+        var panel = go.AddComponent<GuiTranslateObject>();
+        panel.useLocalPos = true;
+        go.SetActive(true);
+        panel.TranslateObject(new Vector3(4f, 0f, 0f));
+        panel.Show();
+        Engine.Run(2.5f);
+        AssertNear(new Vector3(5f, 2f, 3f), go.transform.localPosition);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheInvertJoystickButtonTogglesTheSavedSettingAndItsVisualsAndTellsTheFlightControls()
     {
         Application.loadedLevelName = "game";
