@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using ValvitixExtension;
 
 /// <summary>
@@ -237,7 +238,7 @@ public class PMCrossPromoCampaign
 
 				foreach (var dictData in (Dictionary<string, object>)m_dictInterstitialVideoAd [j]) {
 					if (dictData.Key == "chance") {
-						generatedVideo.chance = (float.Parse (dictData.Value.ToString ())) / 100f;
+						generatedVideo.chance = (Convert.ToSingle (dictData.Value, CultureInfo.InvariantCulture)) / 100f;
 					}
 					
 					if (dictData.Key == "videoURL") {
@@ -282,7 +283,7 @@ public class PMCrossPromoCampaign
 				
 				foreach (var dictData in (Dictionary<string, object>)m_dictVideoAd [j]) {
 					if (dictData.Key == "chance") {
-						generatedVideo.chance = (float.Parse (dictData.Value.ToString ())) / 100f;
+						generatedVideo.chance = (Convert.ToSingle (dictData.Value, CultureInfo.InvariantCulture)) / 100f;
 					}
 
 					if (dictData.Key == "videoURL") {
@@ -331,7 +332,7 @@ public class PMCrossPromoCampaign
 				
 				foreach (var dictData in (Dictionary<string, object>)m_playableAd [j]) {
 					if (dictData.Key == "chance") {
-						generatedVideo.chance = (float.Parse (dictData.Value.ToString ())); 
+						generatedVideo.chance = (Convert.ToSingle (dictData.Value, CultureInfo.InvariantCulture)); 
 					}
 					
 					if (dictData.Key == "playableURL") {
@@ -361,7 +362,7 @@ public class PMCrossPromoCampaign
 		app.screenAds = new List<PMCrossPromoScreenAd> ();
 
 		for (int i = 0;i != linksConfig.Count; i++) {	
-			if (!float.TryParse ((linksConfig [i] as List<object>) [0].ToString (), out linkChance)) {
+			if (!float.TryParse (Convert.ToString ((linksConfig [i] as List<object>) [0], CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out linkChance)) {
 				linkChance = 100;
 			}
 			
@@ -383,9 +384,9 @@ public class PMCrossPromoCampaign
 				}
 			} else if (type == (int)PMCrossPromoCreativeType.screenAd) {
 				Vector2 position;
-				position.x = float.Parse ((linksConfig [i] as List<object>) [3].ToString ()) / 100;
-				position.y = float.Parse ((linksConfig [i] as List<object>) [4].ToString ()) / 100;
-				float screenAdHeightPercentage = float.Parse ((linksConfig [i] as List<object>) [5].ToString ()) / 100;
+				position.x = Convert.ToSingle ((linksConfig [i] as List<object>) [3], CultureInfo.InvariantCulture) / 100;
+				position.y = Convert.ToSingle ((linksConfig [i] as List<object>) [4], CultureInfo.InvariantCulture) / 100;
+				float screenAdHeightPercentage = Convert.ToSingle ((linksConfig [i] as List<object>) [5], CultureInfo.InvariantCulture) / 100;
 				PMCrossPromoCreativeAligment aligment = (PMCrossPromoCreativeAligment)int.Parse ((linksConfig [i] as List<object>) [6].ToString ());
 
 				creative = ParseScreenAd (app, (PMCrossPromoCreativeType)type, linkChance, images, domainName, position, screenAdHeightPercentage, aligment);
@@ -420,8 +421,8 @@ public class PMCrossPromoCampaign
 		float ratio = screenAdHeightPercentage * UnityEngine.Screen.height;
 
 		for (int i = 0; i != images.Count; i++) {	
-			width = float.Parse ((images [i] as List<object>) [1].ToString ());
-			height = float.Parse ((images [i] as List<object>) [2].ToString ());
+			width = Convert.ToSingle ((images [i] as List<object>) [1], CultureInfo.InvariantCulture);
+			height = Convert.ToSingle ((images [i] as List<object>) [2], CultureInfo.InvariantCulture);
 
 			if (Mathf.Abs (ratio - height) <= 0.01f) {
 				if (UnityEngine.Screen.width >= width) {
@@ -463,13 +464,13 @@ public class PMCrossPromoCampaign
 			int tmpWidth = int.Parse ((images [i] as List<object>) [1].ToString ());
 			
 			if (Mathf.Abs (ratio - outRatio) <= 0.01f) {
-				if (Mathf.Abs (ratio - float.Parse ((images [i] as List<object>) [0].ToString ())) <= 0.01f && Mathf.Abs (UnityEngine.Screen.width - tmpWidth) < Mathf.Abs (UnityEngine.Screen.width - outWidth)) {//Compare ratio
+				if (Mathf.Abs (ratio - Convert.ToSingle ((images [i] as List<object>) [0], CultureInfo.InvariantCulture)) <= 0.01f && Mathf.Abs (UnityEngine.Screen.width - tmpWidth) < Mathf.Abs (UnityEngine.Screen.width - outWidth)) {//Compare ratio
 					outRatio = ratio;
 					outWidth = tmpWidth;
 					link = domainName + (images [i] as List<object>) [3].ToString ();
 				}
 			} else {
-				float tmpRatio = float.Parse ((images [i] as List<object>) [0].ToString ());
+				float tmpRatio = Convert.ToSingle ((images [i] as List<object>) [0], CultureInfo.InvariantCulture);
 				if (Mathf.Abs (ratio - tmpRatio) <= 0.01f) {
 					link = domainName + (images [i] as List<object>) [3].ToString ();
 					outRatio = ratio;
@@ -522,7 +523,7 @@ public class PMCrossPromoCampaign
 		for (int i = 0; i != images.Count; i++) {			
 			if (UnityEngine.Screen.width == int.Parse ((images [i] as List<object>) [1].ToString ()) && UnityEngine.Screen.height == int.Parse ((images [i] as List<object>) [2].ToString ())) {
 				return new PMCrossPromoCreative (app, chance, domainName + (images [i] as List<object>) [3].ToString (), type);
-			} else if (Mathf.Abs (ratio - float.Parse ((images [i] as List<object>) [0].ToString ())) <= 0.01f) {
+			} else if (Mathf.Abs (ratio - Convert.ToSingle ((images [i] as List<object>) [0], CultureInfo.InvariantCulture)) <= 0.01f) {
 				link = domainName + (images [i] as List<object>) [3].ToString ();
 			}
 		}
@@ -549,13 +550,13 @@ public class PMCrossPromoCampaign
 			int tmpWidth = int.Parse ((images [i] as List<object>) [1].ToString ());
 			
 			if (Mathf.Abs (ratio - outRatio) <= 0.01f) {
-				if (Mathf.Abs (ratio - float.Parse ((images [i] as List<object>) [0].ToString ())) <= 0.01f && Mathf.Abs (UnityEngine.Screen.width - tmpWidth) < Mathf.Abs (UnityEngine.Screen.width - outWidth)) {//Compare ratio
+				if (Mathf.Abs (ratio - Convert.ToSingle ((images [i] as List<object>) [0], CultureInfo.InvariantCulture)) <= 0.01f && Mathf.Abs (UnityEngine.Screen.width - tmpWidth) < Mathf.Abs (UnityEngine.Screen.width - outWidth)) {//Compare ratio
 					outRatio = ratio;
 					outWidth = tmpWidth;
 					link = domainName + (images [i] as List<object>) [3].ToString ();
 				}
 			} else {
-				float tmpRatio = float.Parse ((images [i] as List<object>) [0].ToString ());
+				float tmpRatio = Convert.ToSingle ((images [i] as List<object>) [0], CultureInfo.InvariantCulture);
 				if (Mathf.Abs (ratio - tmpRatio) <= 0.01f) {
 					link = domainName + (images [i] as List<object>) [3].ToString ();
 					outRatio = ratio;
