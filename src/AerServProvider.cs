@@ -288,7 +288,7 @@ public class AerServProvider : MonoBehaviour, IProvider, IBannerProvider, IVideo
 	{
 		if (ClickOnBannerEvent != null)
 		{
-			ClickOnBannerEvent("AR");
+			ClickOnBannerEvent("AS");
 		}
 	}
 	
