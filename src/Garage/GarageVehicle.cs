@@ -133,9 +133,9 @@ namespace Garage
             while(animProgress < 1)
             {
                 // Step is sine-eased and shrinks as progress grows; the 0.001 floor makes sure
-                // progress moves off 0, where sin is 0. At progress 0.5 with fixedDeltaTime 0.02
+                // progress moves off 0, where sin is 0. At progress 0.5 with a 0.02 s frame
                 // the step is about (0.06+0.001)*0.75 ≈ 0.046 per frame.
-                float delta = (Time.fixedDeltaTime * 3 * Mathf.Sin(animProgress*3.1415926f) + 0.001f) * (1 - animProgress / 2);
+                float delta = (Time.unscaledDeltaTime * 3 * Mathf.Sin(animProgress*3.1415926f) + 0.001f) * (1 - animProgress / 2);
 			
                 animProgress += delta;
 			
@@ -167,7 +167,7 @@ namespace Garage
             while(animProgress < 1)
             {
                 // Same easing as ShowAnim but without the slowdown factor, so hiding is quicker.
-                float delta = Time.fixedDeltaTime * 3 * Mathf.Sin(animProgress*3.1415926f) + 0.001f;
+                float delta = Time.unscaledDeltaTime * 3 * Mathf.Sin(animProgress*3.1415926f) + 0.001f;
 			
                 animProgress += delta;
 			
