@@ -26,8 +26,8 @@ public class Poping : MonoBehaviour
         {
             transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             Scaler = transform.localScale.x;
-            // Calling this with true while already pulsing starts a second coroutine, doubling the
-            // speed.
+            // A running pulse is stopped first, so a second call does not double the speed.
+            StopCoroutine("PopingEnumerator");
             StartCoroutine("PopingEnumerator");
         }
     }
