@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -355,7 +356,7 @@ public class Ad
 			int next = adParams.IndexOfAny (separatos, index + 1);
 			if (next == -1)
 				next = adParams.Length;
-			if (!float.TryParse (adParams.Substring (index + 1, next - index - 1), out i))
+			if (!float.TryParse (adParams.Substring (index + 1, next - index - 1), NumberStyles.Float, CultureInfo.InvariantCulture, out i))
 				i = 0f;
 		}
 		
