@@ -55,12 +55,10 @@ public class VPlayerProvider : MonoBehaviour, IProvider, IConsent
             comp.InitComponents ();
 
             BRANODEX.VPlayer.Initialize ();
-        }
 
-        // Set even when the localization does not match and no player is created. Such a device is
-        // never retried and still reports the provider as enabled.
-        alreadyInitialized = true;
-        isProviderEnable = true;
+            alreadyInitialized = true;
+            isProviderEnable = true;
+        }
     }
 
     /// <summary>
