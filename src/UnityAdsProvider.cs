@@ -313,10 +313,9 @@ public class UnityAdsProvider : MonoBehaviour, IProvider, IVideoAds, ITouchesDis
             OnVideoDisplayEvent("UA");
 			OnFalseBackFromBackground();
 
-            Advertisement.Show(videoPlacement, options);
-            // Set after Show returns. If the SDK invoked the callback synchronously, this line
-            // would leave the flag true until the next result.
+            // Set before Show, so a result callback that the SDK invokes synchronously clears it.
             isVideoShowing = true;
+            Advertisement.Show(videoPlacement, options);
         }
         else
         {
