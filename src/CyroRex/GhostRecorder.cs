@@ -51,6 +51,7 @@ namespace CyroRex
 
         public void Record()
         {
+            ghostDataIndex = 0;
             state = State.record;
         }
 

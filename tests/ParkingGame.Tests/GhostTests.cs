@@ -201,6 +201,17 @@ public class GhostTests : IDisposable
         Assert.Equal(Quaternion.Euler(0f, 20f, 0f).y, table.Data[0].WheelsRotations_y[0], 5);
         Assert.Equal(Quaternion.Euler(40f, 0f, 0f).x, table.Data[0].WheelsRotations_x[1], 5);
         Assert.Equal(GhostRecorder.State.end_record, game.Vehicle.GetComponent<GhostRecorder>().state);
+
+        // A recording started again, after a save and after a cancel, holds only its own run.
+        GhostRecorder recorder = game.Vehicle.GetComponent<GhostRecorder>();
+        foreach (Action stop in new Action[] { recorder.Cancel, recorder.Save })
+        {
+            recorder.Record();
+            Engine.Run(0.5f, 0.02f);
+            stop();
+        }
+        Assert.InRange(LoadSavedGhost().Count, 4, 7);
+        Assert.True(LoadSavedGhost().Data[0].FrameTime > 1.4f);
         Assert.Empty(Engine.Exceptions);
     }
 
