@@ -116,7 +116,7 @@ namespace CyroRex{
                 // Only one ghost is kept; the previous one is destroyed before the new one takes
                 // its place.
                 if (ghostCar) {
-                    Destroy(ghostCar.gameObject);
+                    DestroyCurrentGhost();
                 }
 
                 _ghostCar = ghostPrefab.GetComponentInChildren<GhostPlayer>();

@@ -44,8 +44,9 @@ public class GhostTests : IDisposable
 
     /// <summary>
     /// The game scene's objects with the ghost manager (set up before the first frame), the level's prefabs (a car with
-    /// four wheels and a collider two levels down, the ghost car, the ghost and follow elements) and the level made of the
-    /// car and the given elements; runs the first frame, which loads the level, and the second, which starts it.
+    /// four wheels and a collider two levels down, the ghost car with its player under the root, the ghost and follow
+    /// elements) and the level made of the car and the given elements; runs the first frame, which loads the level, and the
+    /// second, which starts it.
     /// </summary>
     static GameManager Start(Action<GhostManager> setup, params (string path, Dictionary<object, object> parameters)[] elements)
     {
@@ -56,10 +57,11 @@ public class GhostTests : IDisposable
         Child(Child(car, "Body"), "Collider", typeof(BoxCollider)).layer = GameScene.VehicleLayer;
         Engine.RegisterAsset(LevelDataManager.elementsResourcePath + "Vehicles/Car0/Normal/Car", car);
 
-        var ghost = Inactive("Ghost_Car0", typeof(GhostPlayer));
+        var ghost = Inactive("Ghost_Car0");
         ghost.transform.position = new Vector3(0f, 0f, -50f);
-        ghost.GetComponent<GhostPlayer>().bodyTrans = ghost.transform;
-        ghost.GetComponent<GhostPlayer>().wheelsTrans = Enumerable.Range(0, 4).Select(i => Child(ghost, "Wheel" + i).transform).ToArray();
+        var player = Child(ghost, "Body").AddComponent<GhostPlayer>();
+        player.bodyTrans = player.transform;
+        player.wheelsTrans = Enumerable.Range(0, 4).Select(i => Child(player.gameObject, "Wheel" + i).transform).ToArray();
         Engine.RegisterAsset("Ghosts/Ghost_Car0", ghost);
         GameScene.RegisterPrefab("Gameplay/Ghost", 0, typeof(GhostLevelElement));
         GameScene.RegisterPrefab("Gameplay/GhostTrigger", 0, typeof(GhostTrigger));
@@ -158,6 +160,7 @@ public class GhostTests : IDisposable
         game.LoadLevel();
         Engine.Frame();
         Assert.Single(UnityEngine.Object.FindObjectsOfType<GhostPlayer>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<GameObject>(), x => x.name == "Ghost_Car0(Clone)");
         Assert.Equal(GhostRecorder.State.idle, game.Vehicle.GetComponent<GhostRecorder>().state);
 
         SetLevel();
