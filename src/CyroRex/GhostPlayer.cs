@@ -7,7 +7,7 @@ namespace CyroRex
 {
     /// <summary>
     /// Replays a recording as a ghost: each Update picks the recorded frame for the game's elapsed
-    /// time and lerps body and wheels from it toward the next frame.
+    /// time, run at the manager's ghost speed, and lerps body and wheels from it toward the next frame.
     /// </summary>
     public class GhostPlayer : MonoBehaviour
     {
@@ -104,7 +104,7 @@ namespace CyroRex
 
             extraSpeedOffset = extraSpeedOffset + deltaElapsed * GhostManager.Instance.ghostSpeed - deltaElapsed;
 
-            time = GameManager.Instance.ElapsedTime;
+            time = GameManager.Instance.ElapsedTime + extraSpeedOffset;
 
             // Stamped recordings use the even-spacing guess only as a start and then search by
             // FrameTime. Unstamped ones (all FrameTime zero) rely on the guess alone.

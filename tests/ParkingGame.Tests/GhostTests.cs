@@ -268,6 +268,18 @@ public class GhostTests : IDisposable
     }
 
     [Fact]
+    public void TheGhostPlaysAtTheManagersGhostSpeed()
+    {
+        SaveGhost(Table(0f, 0f, 4f, 40f));
+        GameManager game = Start(x => { x.playOnStart = true; x.ghostSpeed = 2f; }, GhostElement(false, false));
+        Engine.Run(1f, 0.05f);
+        Assert.Equal(20f * game.ElapsedTime, GhostManager.Instance.ghostCar.transform.position.z, 3);
+        Engine.Run(1.1f, 0.05f);
+        Assert.Equal(GhostPlayer.State.finish, GhostManager.Instance.ghostCar.state);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheGhostTriggerStartsAWaitingGhostWhenThePlayersVehicleEntersIt()
     {
         SaveGhost(Table(0f, 0f, 5f, 50f));
