@@ -85,6 +85,11 @@ namespace CyroRex
             filePath = filePath.Replace(@"\", "/");
             WWW localFile = new WWW("file://" + filePath + fileName + fileExtension);
             yield return localFile;
+            if (localFile.error != null)
+            {
+                OnConnectionFailed(localFile.error);
+                yield break;
+            }
 
             Debug.LogWarning(filePath + fileName + fileExtension);
 

@@ -346,6 +346,12 @@ public class GhostTests : IDisposable
             ServerConnect.UploadData(form, url);
             RunUntil(() => results.Count == 2);
             Assert.Equal(new[] { "uploaded stored", "failed 500 Internal Server Error" }, results);
+
+            // A ghost file that cannot be read is told as a failure, with nothing uploaded.
+            ServerConnect.UploadFile(Application.persistentDataPath + "/Ghosts/", GhostName, ".bin", "application/bin");
+            RunUntil(() => results.Count == 3);
+            Assert.StartsWith("failed ", results[2]);
+            Assert.Contains(GhostName, results[2]);
         }
         finally
         {
