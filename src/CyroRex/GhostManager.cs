@@ -68,6 +68,7 @@ namespace CyroRex{
         }
 
         void OnDestroy() {
+            ServerConnect.FailedWhenConnectingWithServer -= HandleFailedWhenConnectingWithServer;
             if (GameManager.Instance) {
                 GameManager.Instance.GameStarted -= HandleGameStarted;
                 GameManager.Instance.GameFinished -= HandleGameFinished;
@@ -206,7 +207,8 @@ namespace CyroRex{
             System.IO.File.WriteAllBytes(docsPath + filename + fileExtension, dataToSave);            
 
             if (saveOnServer) {
-                // Subscribes again on each save, so repeated saves add duplicate handlers.
+                // Subscribed once however many saves upload; OnDestroy removes the handler.
+                ServerConnect.FailedWhenConnectingWithServer -= HandleFailedWhenConnectingWithServer;
                 ServerConnect.FailedWhenConnectingWithServer += HandleFailedWhenConnectingWithServer;
                 ServerConnect.UploadFile(docsPath, filename, fileExtension, "application/bin");
             }
