@@ -119,9 +119,7 @@ namespace CyroRex
             {
                 Debug.Log("Error during upload: " + upload.error);
 
-                // The failure event gets the response text here, not the error string that
-                // UploadDataCoroutine passes.
-                OnConnectionFailed(upload.text);
+                OnConnectionFailed(upload.error);
             }
 
         }
