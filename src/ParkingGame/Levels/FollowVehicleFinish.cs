@@ -318,7 +318,6 @@ namespace ParkingGame.Levels
 						FollowIndicator.Instance.ShowDistanceTimer(warningZoneTimer);
 						break;
 					}
-					DistanceWrongAction();
                     break;
                 case FollowIndicator.DistanceBracket.TooFar:
 					switch (gameFinishType) {
