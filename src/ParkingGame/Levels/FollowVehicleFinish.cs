@@ -201,13 +201,13 @@ namespace ParkingGame.Levels
 				radarObject.objectType = Radar3DObjectType.TARGET;
 				radarObject.alwaysShowOnRadar = true;
 				radarObject.updateRadarPosition = true;
+
+				InitIndicators ();
             }
             else
             {
                 Debug.Log("Ghost Car is NULL!");
             }
-            
-            InitIndicators ();
         }
         
         /// <summary>
