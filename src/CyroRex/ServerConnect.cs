@@ -85,6 +85,11 @@ namespace CyroRex
             filePath = filePath.Replace(@"\", "/");
             WWW localFile = new WWW("file://" + filePath + fileName + fileExtension);
             yield return localFile;
+            if (localFile.error != null)
+            {
+                OnConnectionFailed(localFile.error);
+                yield break;
+            }
 
             Debug.LogWarning(filePath + fileName + fileExtension);
 
@@ -114,9 +119,7 @@ namespace CyroRex
             {
                 Debug.Log("Error during upload: " + upload.error);
 
-                // The failure event gets the response text here, not the error string that
-                // UploadDataCoroutine passes.
-                OnConnectionFailed(upload.text);
+                OnConnectionFailed(upload.error);
             }
 
         }

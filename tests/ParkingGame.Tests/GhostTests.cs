@@ -44,8 +44,9 @@ public class GhostTests : IDisposable
 
     /// <summary>
     /// The game scene's objects with the ghost manager (set up before the first frame), the level's prefabs (a car with
-    /// four wheels and a collider two levels down, the ghost car, the ghost and follow elements) and the level made of the
-    /// car and the given elements; runs the first frame, which loads the level, and the second, which starts it.
+    /// four wheels and a collider two levels down, the ghost car with its player under the root, the ghost and follow
+    /// elements) and the level made of the car and the given elements; runs the first frame, which loads the level, and the
+    /// second, which starts it.
     /// </summary>
     static GameManager Start(Action<GhostManager> setup, params (string path, Dictionary<object, object> parameters)[] elements)
     {
@@ -56,10 +57,11 @@ public class GhostTests : IDisposable
         Child(Child(car, "Body"), "Collider", typeof(BoxCollider)).layer = GameScene.VehicleLayer;
         Engine.RegisterAsset(LevelDataManager.elementsResourcePath + "Vehicles/Car0/Normal/Car", car);
 
-        var ghost = Inactive("Ghost_Car0", typeof(GhostPlayer));
+        var ghost = Inactive("Ghost_Car0");
         ghost.transform.position = new Vector3(0f, 0f, -50f);
-        ghost.GetComponent<GhostPlayer>().bodyTrans = ghost.transform;
-        ghost.GetComponent<GhostPlayer>().wheelsTrans = Enumerable.Range(0, 4).Select(i => Child(ghost, "Wheel" + i).transform).ToArray();
+        var player = Child(ghost, "Body").AddComponent<GhostPlayer>();
+        player.bodyTrans = player.transform;
+        player.wheelsTrans = Enumerable.Range(0, 4).Select(i => Child(player.gameObject, "Wheel" + i).transform).ToArray();
         Engine.RegisterAsset("Ghosts/Ghost_Car0", ghost);
         GameScene.RegisterPrefab("Gameplay/Ghost", 0, typeof(GhostLevelElement));
         GameScene.RegisterPrefab("Gameplay/GhostTrigger", 0, typeof(GhostTrigger));
@@ -158,6 +160,7 @@ public class GhostTests : IDisposable
         game.LoadLevel();
         Engine.Frame();
         Assert.Single(UnityEngine.Object.FindObjectsOfType<GhostPlayer>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<GameObject>(), x => x.name == "Ghost_Car0(Clone)");
         Assert.Equal(GhostRecorder.State.idle, game.Vehicle.GetComponent<GhostRecorder>().state);
 
         SetLevel();
@@ -201,6 +204,17 @@ public class GhostTests : IDisposable
         Assert.Equal(Quaternion.Euler(0f, 20f, 0f).y, table.Data[0].WheelsRotations_y[0], 5);
         Assert.Equal(Quaternion.Euler(40f, 0f, 0f).x, table.Data[0].WheelsRotations_x[1], 5);
         Assert.Equal(GhostRecorder.State.end_record, game.Vehicle.GetComponent<GhostRecorder>().state);
+
+        // A recording started again, after a save and after a cancel, holds only its own run.
+        GhostRecorder recorder = game.Vehicle.GetComponent<GhostRecorder>();
+        foreach (Action stop in new Action[] { recorder.Cancel, recorder.Save })
+        {
+            recorder.Record();
+            Engine.Run(0.5f, 0.02f);
+            stop();
+        }
+        Assert.InRange(LoadSavedGhost().Count, 4, 7);
+        Assert.True(LoadSavedGhost().Data[0].FrameTime > 1.4f);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -250,6 +264,18 @@ public class GhostTests : IDisposable
         Assert.Equal(1, ended);
         Assert.Equal(GhostPlayer.State.finish, ghost.state);
         Assert.Equal(30f, ghost.transform.position.z);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheGhostPlaysAtTheManagersGhostSpeed()
+    {
+        SaveGhost(Table(0f, 0f, 4f, 40f));
+        GameManager game = Start(x => { x.playOnStart = true; x.ghostSpeed = 2f; }, GhostElement(false, false));
+        Engine.Run(1f, 0.05f);
+        Assert.Equal(20f * game.ElapsedTime, GhostManager.Instance.ghostCar.transform.position.z, 3);
+        Engine.Run(1.1f, 0.05f);
+        Assert.Equal(GhostPlayer.State.finish, GhostManager.Instance.ghostCar.state);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -320,6 +346,12 @@ public class GhostTests : IDisposable
             ServerConnect.UploadData(form, url);
             RunUntil(() => results.Count == 2);
             Assert.Equal(new[] { "uploaded stored", "failed 500 Internal Server Error" }, results);
+
+            // A ghost file that cannot be read is told as a failure, with nothing uploaded.
+            ServerConnect.UploadFile(Application.persistentDataPath + "/Ghosts/", GhostName, ".bin", "application/bin");
+            RunUntil(() => results.Count == 3);
+            Assert.StartsWith("failed ", results[2]);
+            Assert.Contains(GhostName, results[2]);
         }
         finally
         {

@@ -201,13 +201,13 @@ namespace ParkingGame.Levels
 				radarObject.objectType = Radar3DObjectType.TARGET;
 				radarObject.alwaysShowOnRadar = true;
 				radarObject.updateRadarPosition = true;
+
+				InitIndicators ();
             }
             else
             {
                 Debug.Log("Ghost Car is NULL!");
             }
-            
-            InitIndicators ();
         }
         
         /// <summary>
@@ -318,7 +318,6 @@ namespace ParkingGame.Levels
 						FollowIndicator.Instance.ShowDistanceTimer(warningZoneTimer);
 						break;
 					}
-					DistanceWrongAction();
                     break;
                 case FollowIndicator.DistanceBracket.TooFar:
 					switch (gameFinishType) {
