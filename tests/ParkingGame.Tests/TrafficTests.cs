@@ -169,6 +169,18 @@ public class TrafficTests : IDisposable
     }
 
     [Fact]
+    public void ARightTurnFromALaneWhoseTypeIsPastItsSidesLaneCountIsAdmittedOnGreen()
+    {
+        StartTraffic();
+        lanes[CrossroadSide.Bottom].groupType = 2;
+        TrafficCarBehaviour right = Car(CrossroadSide.Bottom, Turn.Right);
+
+        Assert.True(Arrive(right, CrossroadSide.Bottom));
+        Assert.True(right.OnCrossroad);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheCrossingRebuildsItsQueuesFromTheRestoredCarsWhenRecordingResumesAfterARewind()
     {
         StartTraffic();

@@ -877,7 +877,7 @@ namespace ParkingGame.Traffic_v2
 			int s = (int)side;
 
 			// A right turn waits for same-side straight traffic in lanes with a lower groupType.
-			for (int i = 0; i < turnLineId; i++) 
+			for (int i = 0; i < turnLineId && i < carsOnCrossroad[s].Length; i++) 
 			{
 				for (int j = 0; j < carsOnCrossroad[s][i].Count; j++) 
 				{
