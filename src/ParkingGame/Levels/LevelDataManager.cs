@@ -64,13 +64,12 @@ namespace ParkingGame.Levels
 
         public LevelSettings LoadLevel(LevelData levelData)
         {
-            // Stored before the null check, so a failed load leaves LastLoadedLevelData null and
-            // ReloadVehicle would throw.
-            LastLoadedLevelData = levelData;
+            // A failed load keeps the last loaded level's data, so ReloadVehicle still finds it.
             if (levelData == null)
             {
                 return null;
             }
+            LastLoadedLevelData = levelData;
             OnLevelLoadingStarted();
             currentLevelElements.Clear();
             LevelElementManager.Instance.ClearElements();
