@@ -58,6 +58,7 @@ namespace ParkingGame.Levels
 					Destroy (zoneVisualsInstance);
 				}
 				if (GameManager.Instance != null) {
+					GameManager.Instance.GameFinished -= HandleGameFinished;
 					GameManager.Instance.LevelLoaded -= HandleLevelLoaded;
 				}
 			}
