@@ -40,7 +40,7 @@ public class GameConfigurationTests
         Assert.False(config.TryGetSceneryName((GameMode)(-1), "Level01", out scenery));
 
         Assert.Equal("City", GameConfigDataManager.Instance.LoadGameModeConfig(GameMode.Parking).SceneryName);
-        Assert.Same(GameConfigDataManager.Instance.ModeConfig, GameConfigDataManager.Instance.LoadGameModeConfig((GameMode)(-1)));
+        Assert.Null(GameConfigDataManager.Instance.LoadGameModeConfig((GameMode)(-1)));
     }
 
     [Fact]

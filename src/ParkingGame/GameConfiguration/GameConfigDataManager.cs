@@ -31,11 +31,15 @@ namespace ParkingGame.GameConfiguration
                 LoadGameConfig();
             }
             GameModeConfig gameModeConfig;
-            // When the mode is absent, ModeConfig keeps its previous value, which may be another
-            // mode's config or null.
+            // When the mode is absent, ModeConfig becomes null rather than keep another mode's
+            // config.
             if ((Config.ModeConfigs != null) && Config.ModeConfigs.TryGetValue(gameMode, out gameModeConfig))
             {
                 ModeConfig = gameModeConfig;
+            }
+            else
+            {
+                ModeConfig = null;
             }
             return ModeConfig;
         }
