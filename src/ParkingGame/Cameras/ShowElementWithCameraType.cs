@@ -37,9 +37,9 @@ namespace ParkingGame.Cameras
 
 
 
-		private void HandleCameraPositionChanged( RelativeCameraPosition arg1, CameraType arg2 )
+		private void HandleCameraPositionChanged( RelativeCameraPosition position, CameraType newCameraType )
 		{
-			SetState( arg2 );
+			SetState( newCameraType );
 		}
 
 
