@@ -91,7 +91,7 @@ namespace ParkingGame.Levels
             }
         }
         
-		void HandleWaypointVisited(Waypoint waypoint, bool result)
+		void HandleWaypointVisited(Waypoint waypoint, bool inOrder)
         {
 			if (WaypointManager.Instance.VisitedAll && zoneVisualsInstance != null) {
                 zoneVisualsInstance.SetActive(true);

@@ -239,10 +239,10 @@ namespace ParkingGame.Levels
         /// </summary>
         void InitIndicators ()
         {
-			float norm1 = 1.0f - (maxDistanceWarning - minDistance) / (maxDistance - minDistance);
-			float norm2 = 1.0f - (minDistanceWarning - minDistance) / (maxDistance - minDistance);
-			FollowIndicator.Instance.barProgress.colorZones [0].changeValue = norm1;
-			FollowIndicator.Instance.barProgress.colorZones [1].changeValue = norm2;
+			float maxWarningProgress = 1.0f - (maxDistanceWarning - minDistance) / (maxDistance - minDistance);
+			float minWarningProgress = 1.0f - (minDistanceWarning - minDistance) / (maxDistance - minDistance);
+			FollowIndicator.Instance.barProgress.colorZones [0].changeValue = maxWarningProgress;
+			FollowIndicator.Instance.barProgress.colorZones [1].changeValue = minWarningProgress;
 
 			FollowIndicator.Instance.barProgress.InitColorZones ();
 

@@ -128,13 +128,13 @@ namespace ParkingGame.Levels
             return LoadLevelElement(element, LoadLevelElementInstance(elementPath), elementPath);
         }
         
-        private LevelElement LoadLevelElement(LevelElementSerializable element, LevelElement currentElementInstace, string elementPath)
+        private LevelElement LoadLevelElement(LevelElementSerializable element, LevelElement currentElementInstance, string elementPath)
         {
-            if (currentElementInstace != null)
+            if (currentElementInstance != null)
             {
-                var el = GameObject.Instantiate(currentElementInstace);
+                var el = GameObject.Instantiate(currentElementInstance);
                 // Keeps the prefab name instead of Unity's "(Clone)" suffix.
-                el.name = currentElementInstace.name;
+                el.name = currentElementInstance.name;
                 el.ElementSerializable = element;
 
                 el.elementPath = elementPath;
@@ -153,11 +153,11 @@ namespace ParkingGame.Levels
         /// Places an element of the given path with a default transform; the difficulty and vehicle
         /// arguments are not used.
         /// </summary>
-        public LevelElement LoadLevelElement(string type, GameDifficulty gameMode, VehicleType vehicleType)
+        public LevelElement LoadLevelElement(string elementPath, GameDifficulty gameDifficulty, VehicleType vehicleType)
         {
             var levelElement = new LevelElementSerializable();
             levelElement.TransformValue = new TransformValue();
-            var element = LoadLevelElement(levelElement, type);
+            var element = LoadLevelElement(levelElement, elementPath);
             return element;
         }
 
@@ -254,11 +254,11 @@ namespace ParkingGame.Levels
             if (!levelListCache.TryGetValue(gameMode, out sortedLevels))
             {
 
-                var nameKeyPairs = Resources.LoadAll(levelsResourceFolder + "/" + gameMode.ToString());
+                var levelAssets = Resources.LoadAll(levelsResourceFolder + "/" + gameMode.ToString());
 
                 // Names are sorted by ordinal string order, so "L10" comes before "L2". The result
                 // is cached per mode for the session, so levels added later are not listed.
-                sortedLevels = nameKeyPairs.Select(x => x.name).OrderBy(x => x).ToArray();
+                sortedLevels = levelAssets.Select(x => x.name).OrderBy(x => x).ToArray();
                 levelListCache[gameMode] = sortedLevels;
             }
 

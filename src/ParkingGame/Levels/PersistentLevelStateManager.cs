@@ -50,11 +50,11 @@ namespace ParkingGame.Levels
 
         private PersistentLevelState ObjectsLevelState { get; set; }
         
-        private void HandleMenuOpened(MenuWindow menuName)
+        private void HandleMenuOpened(MenuWindow menu)
         {
             // Saves only when the pause menu opens inside the game scene; pausing elsewhere writes
             // nothing.
-            if (menuName.name == "PauseMenu" && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
+            if (menu.name == "PauseMenu" && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
             {
                 SaveCurrentLevelPickupState();
             }
