@@ -58,8 +58,7 @@ namespace ParkingGame.Levels
         public LevelSettings LoadLevel(string levelName, GameMode gameMode, VehicleType carType)
         {
 
-            var levelData = GetLevelData(levelName, gameMode);
-            return LoadLevel(levelData);
+            return LoadLevel(GetLevelData(levelName, gameMode));
         }
 
         public LevelSettings LoadLevel(LevelData levelData)
@@ -157,8 +156,7 @@ namespace ParkingGame.Levels
         {
             var levelElement = new LevelElementSerializable();
             levelElement.TransformValue = new TransformValue();
-            var element = LoadLevelElement(levelElement, elementPath);
-            return element;
+            return LoadLevelElement(levelElement, elementPath);
         }
 
         private LevelElement CreateElementInstance(string elementPath)

@@ -152,8 +152,7 @@ namespace ParkingGame.Levels
             if (File.Exists(path))
             {
                 var data = File.ReadAllBytes(path);
-                var deserializationResult = Serializer.Deserialize<PersistentLevelState>(data);
-                state = deserializationResult;
+                state = Serializer.Deserialize<PersistentLevelState>(data);
             }
             if(state == null)
             {
