@@ -33,11 +33,9 @@ namespace ParkingGame.IntroCameraAnimation
 		/// </summary>
 		public IntroCameraAnimData LoadAnim( string fileName )
 		{
-			IntroCameraAnimData _anim = new IntroCameraAnimData();
-
 			// The path is relative to a Resources folder, e.g. "clip" becomes
 			// "IntroCameraAnimations/clip".
-			_anim = LoadData<IntroCameraAnimData> (CreateDataPath (fileName));
+			IntroCameraAnimData _anim = LoadData<IntroCameraAnimData> (CreateDataPath (fileName));
 			LastLoadedAnimData = _anim;
 			return _anim == null ? null : _anim;
 		}
@@ -60,11 +58,8 @@ namespace ParkingGame.IntroCameraAnimation
 		/// </summary>
 		public string[] GetAnimList()
 		{
-			string[] files;		
 			UnityEngine.Object[] introCameraAnimationAssets = Resources.LoadAll( animsResourceFolder + "/" );
-			files = introCameraAnimationAssets.Select( x => x.name ).OrderBy( x => x ).ToArray();
-
-			return files;
+			return introCameraAnimationAssets.Select( x => x.name ).OrderBy( x => x ).ToArray();
 		}
 
 		#endregion
