@@ -717,7 +717,7 @@ namespace ParkingGame.Traffic_v2
 				return true;
 			}
 
-			if (!CheckIfOutgointGroupIsFree (car, line, side, register)) 
+			if (!CheckIfOutgoingGroupIsFree (car, line, side, register)) 
 			{
 				return false;
 			}
@@ -743,7 +743,7 @@ namespace ParkingGame.Traffic_v2
 			return true;
 		}
 
-		bool CheckIfOutgointGroupIsFree(TrafficCarBehaviour car, int line, CrossroadSide side, bool register)
+		bool CheckIfOutgoingGroupIsFree(TrafficCarBehaviour car, int line, CrossroadSide side, bool register)
 		{
 			TrafficLineGroup group = null;
 			if (register) 
