@@ -750,11 +750,11 @@ namespace ParkingGame.Traffic_v2
 			{
 				// While registering, the car is judged by the group it will enter next. When
 				// released from the queue, it is judged by its current group.
-				group = (car.RouteWrapper as RouteWrapperTraffic_v2).GetNextGroup ();
+				group = car.RouteWrapper.GetNextGroup ();
 			} 
 			else 
 			{
-				group = (car.RouteWrapper as RouteWrapperTraffic_v2).GetCurrentGroup ();
+				group = car.RouteWrapper.GetCurrentGroup ();
 			}
 
 			for (int i = 0; i < 4; i++) 
@@ -780,7 +780,7 @@ namespace ParkingGame.Traffic_v2
 
 					for (int k = 0; k < cars.Count; k++) 
 					{
-						TrafficLineGroup g = (cars[k].RouteWrapper as RouteWrapperTraffic_v2).GetCurrentGroup ();
+						TrafficLineGroup g = cars[k].RouteWrapper.GetCurrentGroup ();
 
 						// The check fails if any car on the crossing from another lane is heading
 						// into the same target group.
