@@ -235,7 +235,7 @@ namespace ParkingGame.Traffic_v2
 			{
 				// One light state per side, 1 for green and 0 for red, matching the LightState
 				// values.
-				lightsStates.Add (allwaysGreen ? 1 : 0);
+				lightsStates.Add ((int)(allwaysGreen ? LightState.Green : LightState.Red));
 
 				CrossroadSide side = (CrossroadSide)i;
 
@@ -540,7 +540,7 @@ namespace ParkingGame.Traffic_v2
 				// The car must not already be queued, so a queued car keeps its place and waits
 				// for a notify rather than jumping ahead. Passing register=true makes the outgoing
 				// check look at the group the car is about to enter.
-				bool free = lightsStates [(int)group.incomingSide] == 1
+				bool free = lightsStates [(int)group.incomingSide] == (int)LightState.Green
 						&& carQueue[(int)group.incomingSide][line].Contains(car) == false
 						&& carQueue [(int)group.incomingSide][line].IndexOf(car) < 1
 						&& CanDrive (car, line, group.incomingSide, true);
@@ -598,7 +598,7 @@ namespace ParkingGame.Traffic_v2
 
 				for (int j = 0; j < line.Count; j++) 
 				{
-					if (lightsStates [s] == 1 && CanDrive (line [j], i, side, false)) 
+					if (lightsStates [s] == (int)LightState.Green && CanDrive (line [j], i, side, false)) 
 					{
 						AddCarToCrossRoad (line [j], i, side);
 						line [j].NotifyIsGreenLight ();
@@ -641,7 +641,7 @@ namespace ParkingGame.Traffic_v2
 				// blocked car keeps waiting.
 				TrafficCarBehaviour car = line [0];
 
-				if (lightsStates [(int)side] == 0
+				if (lightsStates [(int)side] == (int)LightState.Red
 					&& car.CarTurnDirection == Direction.Right
 					&& CanDrive (car, i, side, false))
 				{
@@ -673,7 +673,7 @@ namespace ParkingGame.Traffic_v2
 						// currently green is re-evaluated.
 						for (int c = 0; c < 4; c++) 
 						{
-							if (lightsStates [c] == 1) 
+							if (lightsStates [c] == (int)LightState.Green) 
 							{
 								NotifyWaitingCars ((CrossroadSide)c);
 							}
