@@ -264,7 +264,7 @@ namespace CyroRex{
             UnityEngine.Object ghostPrefab = Resources.Load(prefabPath);
             if (ghostPrefab != null) {
                 GameObject instance = Instantiate(ghostPrefab) as GameObject;
-                GhostPlayer playerInstance = instance.GetComponentInChildren<GhostPlayer>() as GhostPlayer;                
+                GhostPlayer playerInstance = instance.GetComponentInChildren<GhostPlayer>();                
                 playerInstance.LoadGhostData(recordsTable);              
                 _ghostCar = playerInstance;
             }

@@ -78,7 +78,7 @@ namespace CyroRex
                 return 0;
             }
 
-            int gdIndex = loadedGhostData.Data.Length - 1; ;
+            int gdIndex = loadedGhostData.Data.Length - 1;
             float normaliezedTime = currentTime / loadedGhostData.Time;
 
             if (normaliezedTime < 1)
@@ -317,9 +317,7 @@ namespace CyroRex
                 return null;
             }
 
-            GhostRecordsTable gdTable = Serializer.Deserialize<GhostRecordsTable>(data);
-
-            return gdTable;
+            return Serializer.Deserialize<GhostRecordsTable>(data);
         }
 
         /// <summary>
