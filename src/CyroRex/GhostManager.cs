@@ -84,7 +84,7 @@ namespace CyroRex{
         void HandleVehicleLoaded () {
             GhostLevelElement gle = FindObjectOfType(typeof(GhostLevelElement)) as GhostLevelElement;
 
-            GameObject ghostPrefab = null;
+            GameObject ghostInstance = null;
             // A ghost is spawned when the level has a GhostLevelElement or when asset loading is
             // forced.
             if (gle || loadGhostAssetOnStart){
@@ -94,11 +94,11 @@ namespace CyroRex{
                     {
                         // With a level element the ghost spawns at the prefab's own pose;
                         // otherwise it spawns at the player vehicle's pose.
-                        ghostPrefab = Instantiate(Resources.Load(ghostPrefabPrefix + GameSettings.Instance.levelSettings.VehicleType.ToString())) as GameObject;
+                        ghostInstance = Instantiate(Resources.Load(ghostPrefabPrefix + GameSettings.Instance.levelSettings.VehicleType.ToString())) as GameObject;
                     }
-                    if (ghostPrefab == null)
+                    if (ghostInstance == null)
                     {
-                        ghostPrefab = Instantiate(Resources.Load(ghostPrefabPrefix + GameSettings.Instance.levelSettings.VehicleType.ToString()), t.position, t.rotation) as GameObject;
+                        ghostInstance = Instantiate(Resources.Load(ghostPrefabPrefix + GameSettings.Instance.levelSettings.VehicleType.ToString()), t.position, t.rotation) as GameObject;
                     }
                 }
                 catch (Exception e) {
@@ -112,7 +112,7 @@ namespace CyroRex{
                 currentGhostRecorder = GameManager.Instance.Vehicle.gameObject.AddComponent<GhostRecorder>();
             }
 
-            if (ghostPrefab != null) {
+            if (ghostInstance != null) {
                 
                 // Only one ghost is kept; the previous one is destroyed before the new one takes
                 // its place.
@@ -120,7 +120,7 @@ namespace CyroRex{
                     DestroyCurrentGhost();
                 }
 
-                _ghostCar = ghostPrefab.GetComponentInChildren<GhostPlayer>();
+                _ghostCar = ghostInstance.GetComponentInChildren<GhostPlayer>();
                 OnGhostLoaded();
 
                 _ghostCar.LoadGhostDataFile();
@@ -216,8 +216,8 @@ namespace CyroRex{
             Debug.Log("=-->FILE SAVED<--=");
         }
 
-        private void HandleFailedWhenConnectingWithServer(string obj) {
-            Debug.LogWarning("Error while uploading data " + obj);
+        private void HandleFailedWhenConnectingWithServer(string error) {
+            Debug.LogWarning("Error while uploading data " + error);
         }
 
         /// <summary>
@@ -279,8 +279,8 @@ namespace CyroRex{
             if (_ghostCar != null){
                 // Destroys the parent when there is one, because the player sits under the prefab
                 // root.
-                GameObject gameObject = (_ghostCar.transform.parent != null) ? _ghostCar.transform.parent.gameObject : _ghostCar.gameObject;
-                Destroy(gameObject);
+                GameObject ghostRoot = (_ghostCar.transform.parent != null) ? _ghostCar.transform.parent.gameObject : _ghostCar.gameObject;
+                Destroy(ghostRoot);
             }
         }
 

@@ -78,17 +78,17 @@ namespace CyroRex
                 return 0;
             }
 
-            int gdIndex = loadedGhostData.Data.Length - 1;
-            float normaliezedTime = currentTime / loadedGhostData.Time;
+            int frameIndex = loadedGhostData.Data.Length - 1;
+            float normalizedTime = currentTime / loadedGhostData.Time;
 
-            if (normaliezedTime < 1)
+            if (normalizedTime < 1)
             {
-                float index = normaliezedTime * loadedGhostData.Data.Length;
-                gdIndex = (int)index;
-                nextFrameProgress = index - gdIndex;
+                float index = normalizedTime * loadedGhostData.Data.Length;
+                frameIndex = (int)index;
+                nextFrameProgress = index - frameIndex;
             }
 
-            return gdIndex;
+            return frameIndex;
         }
 
         private float time;
@@ -238,27 +238,27 @@ namespace CyroRex
         /// Walks from the estimated index to the frame matching frameTime, keeping j as the closest
         /// seen. The counter i caps the walk at Data.Length steps.
         /// </summary>
-        protected int GetFrameIndex(float frameTime, int aproximateFrameIndex)
+        protected int GetFrameIndex(float frameTime, int approximateFrameIndex)
         {
-            if(aproximateFrameIndex >= loadedGhostData.Data.Length)
+            if(approximateFrameIndex >= loadedGhostData.Data.Length)
             {
                 return loadedGhostData.Data.Length - 1;
             }
 
-            if(aproximateFrameIndex < 0)
+            if(approximateFrameIndex < 0)
             {
-                aproximateFrameIndex = 0;
+                approximateFrameIndex = 0;
             }
 
-            int index = aproximateFrameIndex;
-            GhostRecord record = loadedGhostData.Data[aproximateFrameIndex];
+            int index = approximateFrameIndex;
+            GhostRecord record = loadedGhostData.Data[approximateFrameIndex];
 
             if (frameTime != record.FrameTime)
             {
                 if (record.FrameTime > frameTime)
                 { 
                     int i = 0;
-                    int j = aproximateFrameIndex;
+                    int j = approximateFrameIndex;
 
                     // When walking back, j also moves to any frame earlier than frameTime. This
                     // keeps the chosen frame at or before the target.
@@ -281,7 +281,7 @@ namespace CyroRex
                 else
                 {
                     int i = 0;
-                    int j = aproximateFrameIndex;
+                    int j = approximateFrameIndex;
                     while ((index < loadedGhostData.Data.Length - 1) && (record.FrameTime < frameTime))
                     {
                         ++index;

@@ -126,18 +126,18 @@ namespace CyroRex
 
         public static event System.Action<string> FailedWhenConnectingWithServer;
 
-        private static void OnDataUploaded(string download)
+        private static void OnDataUploaded(string response)
         {
             if (DataUploaded != null)
             {
-                DataUploaded(download);
+                DataUploaded(response);
             }
         }
-        private static void OnConnectionFailed(string download)
+        private static void OnConnectionFailed(string error)
         {
             if (FailedWhenConnectingWithServer != null)
             {
-                FailedWhenConnectingWithServer(download);
+                FailedWhenConnectingWithServer(error);
             }
         }
     }
