@@ -22,7 +22,7 @@ namespace Garage
         private void Start()
         {
             GarageConfigDataManager.Instance.Config.CurrentGarageVehicleTypeChanged += HandleCurrentGarageVehicleTypeChanged;
-            StoreManager.Instance.CurrencyEarningSuccess += HandleCurrencyEarningScuccess;
+            StoreManager.Instance.CurrencyEarningSuccess += HandleCurrencyEarningSuccess;
             StoreManager.Instance.InAppPurchuaseSuccess += HandleStoreManagerInstanceInAppPurchuaseSuccess;
             
             // The returned order is discarded.
@@ -64,7 +64,7 @@ namespace Garage
         private void OnDestroy()
         {
             StoreManager.Instance.InAppPurchuaseSuccess -= HandleStoreManagerInstanceInAppPurchuaseSuccess;
-            StoreManager.Instance.CurrencyEarningSuccess -= HandleCurrencyEarningScuccess;
+            StoreManager.Instance.CurrencyEarningSuccess -= HandleCurrencyEarningSuccess;
             GarageConfigDataManager.Instance.Config.CurrentGarageVehicleTypeChanged -= HandleCurrentGarageVehicleTypeChanged;
         }
 
@@ -78,7 +78,7 @@ namespace Garage
             SetState(GarageConfigDataManager.Instance.Config.CurrentVehicleType);
         }
 
-        private void HandleCurrencyEarningScuccess()
+        private void HandleCurrencyEarningSuccess()
         {
             SetState(GarageConfigDataManager.Instance.Config.CurrentVehicleType);
         }
