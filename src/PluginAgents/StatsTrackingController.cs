@@ -374,7 +374,7 @@ namespace PluginAgents
         /// Only the menu the unlock came from matters here; the mode, difficulty, vehicle and index
         /// arguments are unused.
         /// </summary>
-        void HandleLevelUnlocked(GameMode arg1, GameDifficulty arg2, VehicleType arg3, int arg4)
+        void HandleLevelUnlocked(GameMode gameMode, GameDifficulty gameDifficulty, VehicleType vehicleType, int levelIndex)
         {
             MenuWindow currMenu = MenuManager.Instance.CurrentMenu;
             if (currMenu != null)
@@ -399,9 +399,9 @@ namespace PluginAgents
             }
         }
 
-        private void HandleMenuOpened(MenuWindow menuName)
+        private void HandleMenuOpened(MenuWindow menuWindow)
         {
-            if (menuName.name == gameModeMenuName && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
+            if (menuWindow.name == gameModeMenuName && UnitySceneManager.CurrentSceneEquals(UnitySceneManager.GameSceneName))
             {
                 LogEvent(ActivityEvent.RESTART_GAME_MODE_OPENED, levelData);
             }
