@@ -21,7 +21,7 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
     /// Holds the level's "reward" parameter as a boxed int. HandleGameFinished does nothing while
     /// this is null.
     /// </summary>
-    object tmp;
+    object rewardParameter;
 
     GameMode gameMode;
     GameDifficulty gameDifficulty;
@@ -100,7 +100,7 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
     {
         GetLevelParams();
 
-        if( GameConfigDataManager.Instance.Config.TryGetCustomParameter( gameMode, levelName, "reward", out tmp ) )
+        if( GameConfigDataManager.Instance.Config.TryGetCustomParameter( gameMode, levelName, "reward", out rewardParameter ) )
         {
             if( notEarnedGoldYetObject != null )
             {
@@ -137,7 +137,7 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
 
     void HandleGameFinished()
     {
-        if( tmp != null )
+        if( rewardParameter != null )
         { 
             int reward = CalculateRewardValue();
 
@@ -174,7 +174,7 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
     /// The button is hidden first so the bonus can be taken once. The shown amount is twice the
     /// reward because the first payout was already made.
     /// </summary>
-    void HandleVideoWatched( Button obj )
+    void HandleVideoWatched( Button button )
     {
         if( doubleRewardButton != null )
         {
@@ -204,11 +204,11 @@ public class AddCurrencyRewardAtEndOfGame : MonoBehaviour
             // Each new star pays a quarter of the base reward, and reaching 3 stars adds one more
             // quarter. With base 100, going from 1 to 3 stars pays 50 + 25 = 75, and going from 0
             // to 3 pays the full 100.
-            reward = ( int ) ( ( int )tmp * ( (endStarCount - startStarCount) * 0.25f ) );
+            reward = ( int ) ( ( int )rewardParameter * ( (endStarCount - startStarCount) * 0.25f ) );
 
             if( endStarCount == 3 )
             {
-                reward += ( int ) ( ( int )tmp * 0.25f );
+                reward += ( int ) ( ( int )rewardParameter * 0.25f );
             }
 
             return reward;
