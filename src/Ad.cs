@@ -13,13 +13,13 @@ public class Ad
     // он больше не попадал в приоритет. У аддов без приоритета priority = -1,
     // у аддов с обычным приоритетом priority = 1..n.
 
-    static readonly char[] separatos = new char[]{ '!', '@', '#', '$', '%', '^', '&', '*', '|', '?', '+', '=' };
+    static readonly char[] separators = new char[]{ '!', '@', '#', '$', '%', '^', '&', '*', '|', '?', '+', '=' };
 
     /// <summary>
     /// Static counter, so ids depend on creation order. The day-limit PlayerPrefs keys are built
     /// from the id, so reordering or adding entries changes which stored day an ad reads.
     /// </summary>
-    static int IdPull = 0;
+    static int nextId = 0;
 
     private int id;
     private AdSequenceReader sequence;
@@ -44,14 +44,14 @@ public class Ad
 
     public Ad (string name)
     {
-        id = IdPull;
-        IdPull++;
+        id = nextId;
+        nextId++;
         counter = 0;
 
         int index;
         // Everything from the first separator on is kept in adParams. For example "UA@menu#2"
         // gives the name "UA" and the params "@menu#2".
-        index = name.IndexOfAny (separatos);
+        index = name.IndexOfAny (separators);
 
         if (index == -1)
         {
@@ -281,7 +281,7 @@ public class Ad
 			priority = -1;
 		else
 		{
-			int next = adParams.IndexOfAny(separatos, index + 1);
+			int next = adParams.IndexOfAny(separators, index + 1);
 			if (next == -1)
 				next = adParams.Length;
 			if (!int.TryParse(adParams.Substring(index + 1, next - index - 1), out priority))
@@ -302,7 +302,7 @@ public class Ad
 		if (index == -1)
 			return false;
 		
-		int next = adParams.IndexOfAny (separatos, index + 1);
+		int next = adParams.IndexOfAny (separators, index + 1);
 		
 		if (next == -1)
 			next = adParams.Length;
@@ -331,7 +331,7 @@ public class Ad
 			loc = string.Empty;
 		else
 		{
-			int next = adParams.IndexOfAny (separatos, index + 1);
+			int next = adParams.IndexOfAny (separators, index + 1);
 			if (next == -1)
 				next = adParams.Length;
 			loc = adParams.Substring (index + 1, next - index - 1);
@@ -345,26 +345,26 @@ public class Ad
 	/// </summary>
 	private float GetPercentage ()
 	{
-		float i;
+		float percentage;
 		
 		int index = adParams.IndexOf ('%');
 		
 		if (index == -1)
-			i = 0f;
+			percentage = 0f;
 		else
 		{
-			int next = adParams.IndexOfAny (separatos, index + 1);
+			int next = adParams.IndexOfAny (separators, index + 1);
 			if (next == -1)
 				next = adParams.Length;
-			if (!float.TryParse (adParams.Substring (index + 1, next - index - 1), NumberStyles.Float, CultureInfo.InvariantCulture, out i))
-				i = 0f;
+			if (!float.TryParse (adParams.Substring (index + 1, next - index - 1), NumberStyles.Float, CultureInfo.InvariantCulture, out percentage))
+				percentage = 0f;
 		}
 		
-		if (i < 0 || i > 100f)
-			i = 0f;
-		i /= 100f;
+		if (percentage < 0 || percentage > 100f)
+			percentage = 0f;
+		percentage /= 100f;
 		
-		return i;
+		return percentage;
 	}
 
 	/// <summary>
@@ -392,7 +392,7 @@ public class Ad
 				alt [ i ] = string.Empty;
             else
 			{
-				int next = adParams.IndexOfAny (separatos, index + 1);
+				int next = adParams.IndexOfAny (separators, index + 1);
 				if (next == -1)
 					next = adParams.Length;
 				alt [ i ] = adParams.Substring (index + 1, next - index - 1);
