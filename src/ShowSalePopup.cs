@@ -33,7 +33,7 @@ public class ShowSalePopup : MonoBehaviour {
         UnitySceneManager.LoadSceneFinished -= HandleLoadSceneFinished;
     }
 
-    void HandleLoadSceneFinished(string obj)
+    void HandleLoadSceneFinished(string loadedSceneName)
     {
         SetState();
     }
