@@ -219,10 +219,10 @@ public class PMCrossPromoCampaign
 	/// The dictionary's values are each a list of video entries; only the last value survives the
 	/// loop. A "chance" of 25 becomes 0.25.
 	/// </summary>
-	private List<PMCrossPromoVideoData> ParseInterstitialVideoSegment (PMCrossPromoApplication PMCrossPromoApplication, Dictionary<string, object> interstitialVideoAds)
+	private List<PMCrossPromoVideoData> ParseInterstitialVideoSegment (PMCrossPromoApplication app, Dictionary<string, object> interstitialVideoAds)
 	{
 		UnityEngine.Debug.LogError ("parse interstitial videos");
-		List<PMCrossPromoVideoData> aId = new List<PMCrossPromoVideoData> ();
+		List<PMCrossPromoVideoData> videos = new List<PMCrossPromoVideoData> ();
 
 		List<object> m_dictInterstitialVideoAd = null;
 			
@@ -258,16 +258,16 @@ public class PMCrossPromoCampaign
 					}
 				}
 				
-				aId.Add (generatedVideo);
+				videos.Add (generatedVideo);
 			}
 		}
 
-		return aId;
+		return videos;
 	}
 
-	private List<PMCrossPromoVideoData> ParseVideoSegment (PMCrossPromoApplication PMCrossPromoApplication, Dictionary<string, object> videoAds)
+	private List<PMCrossPromoVideoData> ParseVideoSegment (PMCrossPromoApplication app, Dictionary<string, object> videoAds)
 	{
-		List<PMCrossPromoVideoData> aId = new List<PMCrossPromoVideoData> ();
+		List<PMCrossPromoVideoData> videos = new List<PMCrossPromoVideoData> ();
 		
 		List<object> m_dictVideoAd = null;
 		
@@ -304,11 +304,11 @@ public class PMCrossPromoCampaign
 						generatedVideo.loop = dictData.Value.ToString ();
 					}
 				}	
-				aId.Add (generatedVideo);
+				videos.Add (generatedVideo);
 			}
 		}	
 
-		return aId;
+		return videos;
 	}
 
 	/// <summary>
@@ -316,7 +316,7 @@ public class PMCrossPromoCampaign
 	/// </summary>
 	private List<PMCrossPromoPlayableData> ParsePlayableSegment (Dictionary<string, object> playableAds)
 	{
-		List<PMCrossPromoPlayableData> aId = new List<PMCrossPromoPlayableData> ();
+		List<PMCrossPromoPlayableData> playables = new List<PMCrossPromoPlayableData> ();
 		
 		List<object> m_playableAd = null;
 		
@@ -340,11 +340,11 @@ public class PMCrossPromoCampaign
 					}
 
 				}	
-				aId.Add (generatedVideo);
+				playables.Add (generatedVideo);
 			}
 		}	
 		
-		return aId;
+		return playables;
 	}
 
 	/// <summary>
@@ -432,9 +432,9 @@ public class PMCrossPromoCampaign
 			} else if (link == null) {
 				// Scales the width to the target height: a 400x100 image at a 200 px target needs
 				// 800 px of width.
-				float newWidht = width * ratio / height;
+				float newWidth = width * ratio / height;
 
-				if (UnityEngine.Screen.width >= newWidht) {
+				if (UnityEngine.Screen.width >= newWidth) {
 					link = domainName + (images [i] as List<object>) [3].ToString ();
 				}
 			}
