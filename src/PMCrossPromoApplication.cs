@@ -66,17 +66,17 @@ public class PMCrossPromoApplication
 			return null;
 		}
 
-		float cummulativeChance = 0;
+		float cumulativeChance = 0;
 		float randomChance = UnityEngine.Random.Range (0, 1f);
 
 		if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetVideo :: random=" + randomChance);
 
 		for (int i = 0; i != this.videoAds.Count; i++) {
-			cummulativeChance += this.videoAds [i].chance;
+			cumulativeChance += this.videoAds [i].chance;
 
-			if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetVideo :: random vs actualRand <" + randomChance + ", " + cummulativeChance + ">");
+			if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetVideo :: random vs actualRand <" + randomChance + ", " + cumulativeChance + ">");
 
-			if (cummulativeChance >= randomChance) {
+			if (cumulativeChance >= randomChance) {
 				return this.videoAds [i];
 			}
 		}
@@ -92,17 +92,17 @@ public class PMCrossPromoApplication
 			return null;
 		}
 
-		float cummulativeChance = 0;
+		float cumulativeChance = 0;
 		float randomChance = UnityEngine.Random.Range (0, 1f);
 
 		if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetInterstitialVideo :: random=" + randomChance);
 
 		for (int i = 0; i != this.interstitialVideoAds.Count; i++) {
-			cummulativeChance += this.interstitialVideoAds [i].chance;
+			cumulativeChance += this.interstitialVideoAds [i].chance;
 
-			if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetInterstitialVideo :: random vs actualRand <" + randomChance + ", " + cummulativeChance + ">");
+			if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetInterstitialVideo :: random vs actualRand <" + randomChance + ", " + cumulativeChance + ">");
 
-			if (cummulativeChance >= randomChance) {
+			if (cumulativeChance >= randomChance) {
 				return this.interstitialVideoAds [i];
 			}
 		}
@@ -120,17 +120,17 @@ public class PMCrossPromoApplication
 			return null;
 		}
 
-		float cummulativeChance = 0;
+		float cumulativeChance = 0;
 		float randomChance = UnityEngine.Random.Range (0, 1f);
 
 		if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetCreative :: random=" + randomChance);
 
 		for (int i = 0; i!= this.creatives.Count; i++) {
-			cummulativeChance += this.creatives [i].PercentageChance;
+			cumulativeChance += this.creatives [i].PercentageChance;
 
-			if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetCreative :: random vs actualRand <" + randomChance + ", " + cummulativeChance + ">");
+			if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: GetCreative :: random vs actualRand <" + randomChance + ", " + cumulativeChance + ">");
 
-			if (cummulativeChance >= randomChance) {
+			if (cumulativeChance >= randomChance) {
 				if (BRANODEX.Utils.PMLogger.DEBUG) Debug.Log ("PMCrossPromoApplication :: SHOWING :: creatives=" + this.creatives [i].Id);
 				return this.creatives [i];
 			}
@@ -145,12 +145,12 @@ public class PMCrossPromoApplication
 			return null;
 		}
 
-		float cummulativeChance = 0;
+		float cumulativeChance = 0;
 		float randomChance = UnityEngine.Random.Range (0, 1f);
 		for (int i = 0; i != this.banners.Count; i++) {
-			cummulativeChance += this.banners [i].PercentageChance;
+			cumulativeChance += this.banners [i].PercentageChance;
 
-			if (cummulativeChance >= randomChance) {
+			if (cumulativeChance >= randomChance) {
 				return this.banners[i];
 			}
 		}
@@ -164,12 +164,12 @@ public class PMCrossPromoApplication
 			return null;
 		}
 
-		float cummulativeChance = 0;
+		float cumulativeChance = 0;
 		float randomChance = UnityEngine.Random.Range (0, 1f);
 		for (int i = 0; i != this.screenAds.Count; i++) {
-			cummulativeChance += this.screenAds [i].PercentageChance;
+			cumulativeChance += this.screenAds [i].PercentageChance;
 			
-			if (cummulativeChance >= randomChance) {
+			if (cumulativeChance >= randomChance) {
 				return this.screenAds[i];
 			}
 		}
