@@ -213,7 +213,7 @@ public class AerServProvider : MonoBehaviour, IProvider, IBannerProvider, IVideo
 				if(isVideoShowed)
 				{
 					isVideoShowed = false;	
-					StartCoroutine(WaitBeforeCancellVideo());	
+					StartCoroutine(WaitBeforeCancelVideo());	
 				}
 			}
 			}break;
@@ -455,7 +455,7 @@ public class AerServProvider : MonoBehaviour, IProvider, IBannerProvider, IVideo
 	public event AdAction FailWhileWathchingVideoEvent;
 	public event AdAction VideoWatchingCaneceledEvent;
 	
-	IEnumerator WaitBeforeCancellVideo()
+	IEnumerator WaitBeforeCancelVideo()
 	{
 		yield return new WaitForEndOfFrame();
 		this.OnFalseBackFromBackground();

@@ -187,14 +187,14 @@ public class UnityAdsProvider : MonoBehaviour, IProvider, IVideoAds, ITouchesDis
     /// Counts outstanding disables. Enable only decrements while above zero, so an extra enable
     /// never drives it negative or raises TouchesEnableEvent.
     /// </summary>
-    int touchesSemafor = 0;
+    int touchesSemaphore = 0;
 
 
     void OnTouchesEnable()
     {
-        if (touchesSemafor > 0)
+        if (touchesSemaphore > 0)
         {
-            touchesSemafor--;
+            touchesSemaphore--;
 
             if (TouchesEnableEvent != null)
                 TouchesEnableEvent();
@@ -203,7 +203,7 @@ public class UnityAdsProvider : MonoBehaviour, IProvider, IVideoAds, ITouchesDis
 
     void OnTouchesDisable()
     {
-        touchesSemafor++;
+        touchesSemaphore++;
 
         if (TouchesDisableEvent != null)
             TouchesDisableEvent();
