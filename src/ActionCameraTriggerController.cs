@@ -187,15 +187,15 @@ public class ActionCameraTriggerController : LevelElement
 
         for (int i = 0; i < camerasAmount; i++)
         {
-            GameObject drawBoundsContainTest = new GameObject();
-            drawBoundsContainTest.transform.position = camPositions[i];
-            spawnedCameraPositionObjects.Add(drawBoundsContainTest);
-            drawBoundsContainTest.AddComponent<DrawBounds>();
+            GameObject cameraPositionObject = new GameObject();
+            cameraPositionObject.transform.position = camPositions[i];
+            spawnedCameraPositionObjects.Add(cameraPositionObject);
+            cameraPositionObject.AddComponent<DrawBounds>();
             // Each marker draws a 1x1x1 yellow box so the positions show as gizmos.
-            drawBoundsContainTest.GetComponent<DrawBounds>().bounds.size = Vector3.one;
-            drawBoundsContainTest.GetComponent<DrawBounds>().gizmoColorBase = Color.yellow;
-            drawBoundsContainTest.transform.parent = this.transform;
-            drawBoundsContainTest.name = "Camera Position";
+            cameraPositionObject.GetComponent<DrawBounds>().bounds.size = Vector3.one;
+            cameraPositionObject.GetComponent<DrawBounds>().gizmoColorBase = Color.yellow;
+            cameraPositionObject.transform.parent = this.transform;
+            cameraPositionObject.name = "Camera Position";
         }
     }
 }

@@ -23,24 +23,24 @@ public class CabinControl : MonoBehaviour {
 	float maxAngle=40;
 	public float rotationSpeed=5;
 	public float rotationMinVelo=5;
-	float v;
+	float steerStrength;
 	// Update is called once per frame
 	void Update () {
 		// Forward speed over rotationMinVelo, capped at 1: 2.5 with the default 5 halves both
 		// turning and recentring; when stationary the cabin holds its angle.
 		float velofactor=Mathf.Clamp01(Mathf.Abs(Vector3.Dot(transform.forward, body.velocity))/rotationMinVelo);
 		if(carController.steerInput!=0){
-			v += Mathf.Abs(carController.steerInput) * Time.deltaTime;
+			steerStrength += Mathf.Abs(carController.steerInput) * Time.deltaTime;
 			// From 0.9, steering starts at 90% strength; holding it adds the last 10%, e.g. input
 			// 0.5 reaches 1 after 0.2 s.
-			v = Mathf.Clamp (v, 0.9f, 1f);
+			steerStrength = Mathf.Clamp (steerStrength, 0.9f, 1f);
 
-			cabinAngle += velofactor * v * rotationSpeed * carController.steerInput;
+			cabinAngle += velofactor * steerStrength * rotationSpeed * carController.steerInput;
 
 		}
 		
 		else {
-			v = 0;
+			steerStrength = 0;
 			if(Time.timeScale>0){
 				cabinAngle = Mathf.Lerp (cabinAngle, 0, velofactor * Time.deltaTime * Time.timeScale * carController.steerTime);
 			}

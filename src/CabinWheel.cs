@@ -25,13 +25,13 @@ public class CabinWheel : MonoBehaviour
 			// Maps steering -1..1 onto -maxAngle..maxAngle; with maxAngle 180 and steering 0 the
 			// target is 0.
 			float rot = Mathf.Lerp(-1 * maxAngle, maxAngle, (_carController.steering * (inverse ? 1 : -1) + 1) / 2);
-			float sm = smooth;
+			float smoothTime = smooth;
 			// Uses backSmooth when turning back toward zero.
 			if ((rotation.z > 0 && rotation.z > rot) || (rotation.z < 0 && rotation.z < rot))
 			{
-				sm = backSmooth;
+				smoothTime = backSmooth;
 			}
-			rotation.z = Mathf.SmoothDamp(rotation.z, rot, ref _zVelo, sm);
+			rotation.z = Mathf.SmoothDamp(rotation.z, rot, ref _zVelo, smoothTime);
 			// Keeps the last valid rotation if the damping yields NaN.
 			if (float.IsNaN(rotation.z))
 			{

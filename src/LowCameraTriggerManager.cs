@@ -63,9 +63,9 @@ public class LowCameraTriggerManager : MonoBehaviour
 		defPitch = Mathf.Clamp(cam.pitchAngle, 20, 25);
 	}
 
-	void CrashHandling_Instance_ShouldGameEnd (CrashHandling.CrashHandlingResult obj)
+	void CrashHandling_Instance_ShouldGameEnd (CrashHandling.CrashHandlingResult result)
 	{
-		if(obj == CrashHandling.CrashHandlingResult.Lose)
+		if(result == CrashHandling.CrashHandlingResult.Lose)
 		{
 			FinishAction(true);
 		}
