@@ -50,9 +50,9 @@ public class DisableGuiCameraButton : MonoBehaviour
         gameObject.SetActive(PluginManagerUtil.GetRemoteParamBool("CAN_DISABLE_GUI", false));
     }
 
-    private void MenuManager_Instance_MenuOpen(MenuWindow obj)
+    private void MenuManager_Instance_MenuOpen(MenuWindow menuWindow)
     {
-        if (obj.name == "PauseMenu")
+        if (menuWindow.name == "PauseMenu")
         {
             DragObserver.Instance.Cam.enabled = true;
         }

@@ -26,7 +26,7 @@ public class GuiTranslateObject : MonoBehaviour
     [HideInInspector]
     public bool show = false;
 
-    float tmpTime = 0, deltaTime = 0;
+    float startTime = 0, deltaTime = 0;
 
     void Awake()
     {
@@ -117,14 +117,14 @@ public class GuiTranslateObject : MonoBehaviour
 
     public void Show()
     {
-        tmpTime = Time.realtimeSinceStartup;
+        startTime = Time.realtimeSinceStartup;
         show = true;
         enabled = true;
     }
 
     public void Hide()
     {
-        tmpTime = Time.realtimeSinceStartup;
+        startTime = Time.realtimeSinceStartup;
         show = false;
         enabled = true;
     }
@@ -133,7 +133,7 @@ public class GuiTranslateObject : MonoBehaviour
     {
         // Uses real time since the Show or Hide call, so it runs even with timeScale at zero, and
         // the lerp factor grows over time: at speed 0.5, after 2 s it reaches 1.
-        deltaTime = Time.realtimeSinceStartup - tmpTime;
+        deltaTime = Time.realtimeSinceStartup - startTime;
         if (useLocalPos)
         {
             if (show)

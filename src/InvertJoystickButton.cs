@@ -37,7 +37,7 @@ public class InvertJoystickButton : MonoBehaviour
 		MenuManager.Instance.MenuOpen += HandleMenuOpen;
 	}
 
-	void HandleMenuOpen (MenuWindow obj)
+	void HandleMenuOpen (MenuWindow menuWindow)
 	{
 		Check ();
 	}
