@@ -28,28 +28,28 @@ public class ExClippingShaderHandler : MonoBehaviour
         // Only active renderers are found. Changes go to sharedMaterial, so every renderer using
         // that material is affected.
         Renderer[] renderers = (Renderer[])FindObjectsOfType(typeof(Renderer));
-        Shader exClippingMaterial = Shader.Find("ex2D/Alpha Blended (Clipping)");
+        Shader exClippingShader = Shader.Find("ex2D/Alpha Blended (Clipping)");
 
-        string alpha_texture = string.Empty;
+        string alphaTexturePath = string.Empty;
 
         foreach(Renderer renderer in renderers)
         {
-            if(renderer.sharedMaterial != null && renderer.sharedMaterial.shader == exClippingMaterial)
+            if(renderer.sharedMaterial != null && renderer.sharedMaterial.shader == exClippingShader)
             {
                 Texture texture = renderer.sharedMaterial.mainTexture;
                 if(texture != null) 
                 {
                     if (textureQualityLoader != null)
                     {
-                        alpha_texture = GetAlphaTexturePath(texture.name);
+                        alphaTexturePath = GetAlphaTexturePath(texture.name);
                     }
                     else
                     {
                         // Without a loader, the path follows "2D/Atlases/<name>/<name>_alpha"
                         // under Resources.
-                        alpha_texture = "2D/Atlases/" + renderer.sharedMaterial.mainTexture.name + "/" + renderer.sharedMaterial.mainTexture.name + "_alpha";
+                        alphaTexturePath = "2D/Atlases/" + renderer.sharedMaterial.mainTexture.name + "/" + renderer.sharedMaterial.mainTexture.name + "_alpha";
                     }
-                    Texture2D alphaTexture = Resources.Load(alpha_texture, typeof(Texture2D)) as Texture2D;
+                    Texture2D alphaTexture = Resources.Load(alphaTexturePath, typeof(Texture2D)) as Texture2D;
 
                     if(alphaTexture != null && renderer.sharedMaterial.HasProperty("_AlphaTex"))
                     {
