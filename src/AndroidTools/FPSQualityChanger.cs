@@ -18,7 +18,7 @@ public class FPSQualityChanger : MonoBehaviour
 
 	public string qualityChangeMenuName;
 
-	private bool mesureFPS = true;
+	private bool measureFPS = true;
 	private float averageFPS = 0;
 
 	private float minFPS = 0;
@@ -112,12 +112,12 @@ public class FPSQualityChanger : MonoBehaviour
 
 
 
-	void HandleLoadSceneFinished (string obj)
+	void HandleLoadSceneFinished (string sceneName)
 	{
 		// The menu test runs on each "menu" load until a GameManager exists. After that, only the
 		// single game test stays hooked.
-		if( obj == "menu" ) {
-			CoroutineHost.HostCoroutine( StartMemuTest() );
+		if( sceneName == "menu" ) {
+			CoroutineHost.HostCoroutine( StartMenuTest() );
 		}
 
 
@@ -163,7 +163,7 @@ public class FPSQualityChanger : MonoBehaviour
 
 	private IEnumerator StartGameTest(){
 
-		mesureFPS = true;
+		measureFPS = true;
 		
 		// All waits use real time, so Time.timeScale does not stretch them.
 		yield return StartCoroutine( WaitForSecondsRealTime( 2.0f ) );
@@ -174,7 +174,7 @@ public class FPSQualityChanger : MonoBehaviour
         yield return StartCoroutine( WaitForSecondsRealTime( 1 ) );
 
 
-        mesureFPS = false;
+        measureFPS = false;
         
         // Compares class values as ints. Only a class at or above maxPerformanceLevel is
         // evaluated.
@@ -198,16 +198,16 @@ public class FPSQualityChanger : MonoBehaviour
     }
 
 
-    private IEnumerator StartMemuTest(){
+    private IEnumerator StartMenuTest(){
         yield return StartCoroutine( WaitForSecondsRealTime( 2.0f ) );
 
-        mesureFPS = true;
+        measureFPS = true;
 
 		StartCoroutine( "FPS" );
 
         yield return StartCoroutine( WaitForSecondsRealTime( 1 ) );
 
-        mesureFPS = false;
+        measureFPS = false;
 
         // Menu thresholds can only lower quality. Below the slow threshold gives slow, otherwise
         // below the medium threshold gives medium.
@@ -246,7 +246,7 @@ public class FPSQualityChanger : MonoBehaviour
 	IEnumerator FPS(){
 		// Frames counted before the test's settling wait are left out.
 		ResetCount();
-		while( mesureFPS )
+		while( measureFPS )
 		{
 			if(frames != 0)
 			{
@@ -294,7 +294,7 @@ public class FPSQualityChanger : MonoBehaviour
 
 	void Update ()
 	{
-        if( mesureFPS ){
+        if( measureFPS ){
 			accum += 1.0f/Time.unscaledDeltaTime;
 			frames++;
 		}
