@@ -31,7 +31,7 @@ public class InvertJoystickButton : MonoBehaviour
 		oc.TouchDown += HandleTouchDown;
 
 		// Application.loadedLevelName != "menu" => pentru cand se schimba plansa si a ramas o referinta la instanta (fara aceasta conditie primeste NULL referinta in Update)
-		if (Application.loadedLevelName != "menu" && FlightManager.Instance != null) {
+		if (Application.loadedLevelName != UnitySceneManager.MenuSceneName && FlightManager.Instance != null) {
 			FlightManager.Instance.InvertInput += HandleInvertJoy;
 		}
 		MenuManager.Instance.MenuOpen += HandleMenuOpen;
@@ -87,7 +87,7 @@ public class InvertJoystickButton : MonoBehaviour
 			SetOn ();
 		}
 
-		if (Application.loadedLevelName != "menu" && FlightManager.Instance != null) {
+		if (Application.loadedLevelName != UnitySceneManager.MenuSceneName && FlightManager.Instance != null) {
 			FlightManager.Instance.SetInvertInputMode (isON);
 		}
 	}

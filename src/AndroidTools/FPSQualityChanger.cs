@@ -116,7 +116,7 @@ public class FPSQualityChanger : MonoBehaviour
 	{
 		// The menu test runs on each "menu" load until a GameManager exists. After that, only the
 		// single game test stays hooked.
-		if( sceneName == "menu" ) {
+		if( sceneName == UnitySceneManager.MenuSceneName ) {
 			CoroutineHost.HostCoroutine( StartMenuTest() );
 		}
 
