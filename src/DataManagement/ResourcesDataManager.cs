@@ -26,9 +26,9 @@ namespace DataManagement
         protected virtual byte[] ReadDataFile(string path) {
             // We try loading the file from the resources
             // if that fails then we return nothing
-            TextAsset t = Resources.Load(path) as TextAsset;
-            if (t != null) {
-                return t.bytes;
+            TextAsset textAsset = Resources.Load(path) as TextAsset;
+            if (textAsset != null) {
+                return textAsset.bytes;
             }
 
             return null;
