@@ -14,7 +14,7 @@ public class LoadNewCarLevelCommand : LoadLevelCommand
     {
         base.Awake();
 
-        GameManager.Instance.GameFinished += new System.Action(HandleLevelFinished);
+        GameManager.Instance.GameFinished += HandleLevelFinished;
         GameManager.Instance.LevelDataReloaded += HandleLevelFinished;
 
         levelName = UnitySceneManager.GameSceneName;
