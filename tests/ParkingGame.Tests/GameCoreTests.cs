@@ -403,7 +403,7 @@ public class GameCoreTests : IDisposable
         Assert.Equal(GameResult.Failed, game.GameResult);
 
         MenuManager.Instance.OpenMenu("PauseMenu", false);
-        LevelLoader.LoadLevel("menu");
+        LevelLoader.LoadLevel(UnitySceneManager.MenuSceneName);
         Assert.Equal("Loading", MenuManager.Instance.CurrentMenu.name);
         Engine.Frame();
 

@@ -81,7 +81,7 @@ public class QualityTests : IDisposable
 
     private static void ShowMenu()
     {
-        UnitySceneManager.LoadUnityScene("menu");
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
         Engine.Frame();
     }
 

@@ -97,11 +97,11 @@ public class StoreRewardTests : IDisposable
     [Fact]
     public void TheSalePopupOpensOnceInItsSceneWhenTheParameterMatchesAndNothingListedIsBoughtAndClosingItReports()
     {
-        UnitySceneManager.LoadUnityScene("menu");
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
         MenuManager menus = BuildMenus("MainMenu", "SalePopup");
         menus.GetComponentsInChildren<MenuWindow>(true)[1].isPopup = true;
         var popup = new GameObject("SalePopupTrigger").AddComponent<ShowSalePopup>();
-        popup.sceneName = "menu";
+        popup.sceneName = UnitySceneManager.MenuSceneName;
         popup.paramName = RemoteParamName.SALE_POPUP;
         popup.targetValue = "on";
         popup.itemID = new List<IAPItemID> { IAPItemID.iap_level_Baby, IAPItemID.iap_level_Kids };
@@ -114,7 +114,7 @@ public class StoreRewardTests : IDisposable
         UnitySceneManager.LoadUnityScene(UnitySceneManager.GameSceneName);
         Engine.Frame();
         Assert.Null(menus.CurrentPopupMenu);
-        UnitySceneManager.LoadUnityScene("menu");
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
         Engine.Frame();
         Assert.Equal("SalePopup", menus.CurrentPopupMenu.name);
 
@@ -128,12 +128,12 @@ public class StoreRewardTests : IDisposable
         Assert.Equal("0", PluginManager.LoggedEvents[0].Value["Went_To_Shop"]);
 
         menus.GoBack(false);
-        UnitySceneManager.LoadUnityScene("menu");
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
         Engine.Frame();
         Assert.Null(menus.CurrentPopupMenu);
         typeof(ShowSalePopup).GetField("attemptShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         Billing.DeliverPurchase(IAPItemID.iap_level_Kids.ToString());
-        UnitySceneManager.LoadUnityScene("menu");
+        UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
         Engine.Frame();
         Assert.Null(menus.CurrentPopupMenu);
         Assert.Empty(Engine.Exceptions);

@@ -87,7 +87,7 @@ public class WidgetTests : IDisposable
     [Fact]
     public void TheInvertJoystickButtonTogglesTheSavedSettingAndItsVisualsAndTellsTheFlightControls()
     {
-        Application.loadedLevelName = "game";
+        Application.loadedLevelName = UnitySceneManager.GameSceneName;
         var menus = new GameObject("Menus");
         new GameObject("Settings", typeof(MenuWindow)).transform.SetParent(menus.transform, false);
         menus.AddComponent<MenuManager>();
