@@ -36,7 +36,7 @@ public class DisconnectCameraTargetCommand : MonoBehaviour
     {
         if (GameManager.Instance != null)
         {
-            GameManager.Instance.GameRestart += new System.Action(HandleGameRestarted);
+            GameManager.Instance.GameRestart += HandleGameRestarted;
         }
 
         if (button == null)
@@ -44,7 +44,7 @@ public class DisconnectCameraTargetCommand : MonoBehaviour
             button = GetComponent<Button>();
         }
 
-        button.ButtonUp += new System.Action<Button>(HandleButtonUp);
+        button.ButtonUp += HandleButtonUp;
         GameStateRecorder.Instance.StateChanged += OnStateChange;
         // A free transform the car camera can follow while disconnected, frozen at the last target
         // pose.

@@ -21,8 +21,8 @@ public class GameRewindSliderBinding : MonoBehaviour
 
             // 1 is the newest recorded moment, which is where a rewind begins.
             slider.defaultValue = 1f;
-            slider.ValueChanged += new System.Action<float>(HandleValueChanged);
-            GameStateRecorder.Instance.StateChanged += new System.Action<GameStateRecorder.RecorderState>(HandleStateChanged);
+            slider.ValueChanged += HandleValueChanged;
+            GameStateRecorder.Instance.StateChanged += HandleStateChanged;
         }
     }
 
@@ -30,11 +30,11 @@ public class GameRewindSliderBinding : MonoBehaviour
     {
         if (GameStateRecorder.Instance != null)
         {
-            GameStateRecorder.Instance.StateChanged -= new System.Action<GameStateRecorder.RecorderState>(HandleStateChanged);
+            GameStateRecorder.Instance.StateChanged -= HandleStateChanged;
         }
         if (slider != null)
         {
-            slider.ValueChanged -= new System.Action<float>(HandleValueChanged);
+            slider.ValueChanged -= HandleValueChanged;
         }
     }
 

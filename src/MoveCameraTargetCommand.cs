@@ -36,10 +36,10 @@ public class MoveCameraTargetCommand : MonoBehaviour
         {
             button = GetComponent<Button>();
         }
-        button.ButtonUp += new System.Action<Button>(HandleButtonUp);
-        button.ButtonDown += new System.Action<Button>(HandleButtonDown);
+        button.ButtonUp += HandleButtonUp;
+        button.ButtonDown += HandleButtonDown;
         // A cancelled press stops the movement the same way as a release.
-        button.ButtonCancel += new System.Action<Button>(HandleButtonUp);
+        button.ButtonCancel += HandleButtonUp;
         if (GameManager.Instance != null)
         {
             GameManager.Instance.GameRestart += handleGameRestarted;

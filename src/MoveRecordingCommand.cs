@@ -39,9 +39,9 @@ public class MoveRecordingCommand : MonoBehaviour
             button = GetComponent<Button>();
         }
         // ButtonCancel shares the up handler so a cancelled press also ends the scrub loop.
-        button.ButtonDown += new System.Action<Button>(HandleButtonDown);
-        button.ButtonUp += new System.Action<Button>(HandleButtonUp);
-        button.ButtonCancel += new System.Action<Button>(HandleButtonUp);
+        button.ButtonDown += HandleButtonDown;
+        button.ButtonUp += HandleButtonUp;
+        button.ButtonCancel += HandleButtonUp;
         if (GameManager.Instance != null)
         {
             GameManager.Instance.GameRestart += handleGameRestarted;
@@ -78,9 +78,9 @@ public class MoveRecordingCommand : MonoBehaviour
         {
             // Removing a freshly built delegate works because delegate equality compares target
             // and method, not instance.
-            button.ButtonDown -= new System.Action<Button>(HandleButtonDown);
-            button.ButtonUp -= new System.Action<Button>(HandleButtonUp);
-            button.ButtonCancel -= new System.Action<Button>(HandleButtonUp);
+            button.ButtonDown -= HandleButtonDown;
+            button.ButtonUp -= HandleButtonUp;
+            button.ButtonCancel -= HandleButtonUp;
         }
     }
 

@@ -16,7 +16,7 @@ public class RewindMenuController : MonoBehaviour
         // controller.
         if (GameStateRecorder.Instance != null && GameStateRecorder.Instance.RecordingEnabled)
         {
-            GameStateRecorder.Instance.StateChanged += new System.Action<GameStateRecorder.RecorderState>(HandleStateChanged);
+            GameStateRecorder.Instance.StateChanged += HandleStateChanged;
         }
     }
 
@@ -25,7 +25,7 @@ public class RewindMenuController : MonoBehaviour
         if (GameStateRecorder.Instance != null)
         {
             // Runs even when Awake did not subscribe; removing an absent handler does nothing.
-            GameStateRecorder.Instance.StateChanged -= new System.Action<GameStateRecorder.RecorderState>(HandleStateChanged);
+            GameStateRecorder.Instance.StateChanged -= HandleStateChanged;
         }
     }
 

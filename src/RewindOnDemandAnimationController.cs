@@ -16,7 +16,7 @@ public class RewindOnDemandAnimationController : MonoBehaviour
     {
         if (GameStateRecorder.Instance != null && GameStateRecorder.Instance.RecordingEnabled)
         {
-            GameStateRecorder.Instance.RewindOnDemandStateChanged += new System.Action<bool>(HandleRewindOnDemandStateChanged);
+            GameStateRecorder.Instance.RewindOnDemandStateChanged += HandleRewindOnDemandStateChanged;
         }
         if (gameObjectAnimation == null)
         {
@@ -30,7 +30,7 @@ public class RewindOnDemandAnimationController : MonoBehaviour
     {
         if (GameStateRecorder.Instance != null)
         {
-            GameStateRecorder.Instance.RewindOnDemandStateChanged -= new System.Action<bool>(HandleRewindOnDemandStateChanged);
+            GameStateRecorder.Instance.RewindOnDemandStateChanged -= HandleRewindOnDemandStateChanged;
         }
     }
 

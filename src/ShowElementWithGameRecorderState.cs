@@ -13,7 +13,7 @@ public class ShowElementWithGameRecorderState : MonoBehaviour
     {
         if (GameStateRecorder.Instance != null && GameStateRecorder.Instance.RecordingEnabled)
         {
-            GameStateRecorder.Instance.StateChanged += new System.Action<GameStateRecorder.RecorderState>(HandleStateChanged);
+            GameStateRecorder.Instance.StateChanged += HandleStateChanged;
             SetState();
         }
         else
@@ -28,7 +28,7 @@ public class ShowElementWithGameRecorderState : MonoBehaviour
     {
         if (GameStateRecorder.Instance != null)
         {
-            GameStateRecorder.Instance.StateChanged -= new System.Action<GameStateRecorder.RecorderState>(HandleStateChanged);
+            GameStateRecorder.Instance.StateChanged -= HandleStateChanged;
         }
     }
 
