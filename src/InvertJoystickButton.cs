@@ -30,7 +30,7 @@ public class InvertJoystickButton : MonoBehaviour
 
 		oc.TouchDown += HandleTouchDown;
 
-		// Application.loadedLevelName != "menu" => pentru cand se schimba plansa si a ramas o referinta la instanta (fara aceasta conditie primeste NULL referinta in Update)
+		// Application.loadedLevelName != UnitySceneManager.MenuSceneName => pentru cand se schimba plansa si a ramas o referinta la instanta (fara aceasta conditie primeste NULL referinta in Update)
 		if (Application.loadedLevelName != UnitySceneManager.MenuSceneName && FlightManager.Instance != null) {
 			FlightManager.Instance.InvertInput += HandleInvertJoy;
 		}
